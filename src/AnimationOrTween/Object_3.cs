@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	//direction
+	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+	
+	//enable conditions
+	public enum EnableCondition { DoNothing = 0, EnableThenPlay = 1 }
+	
+	//disable conditions
+	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
+
+	//Trigger
+	public enum Trigger
+	{
+		/// <summary>
+		/// Values are fixed numbers, so reordering or renumbering them changes stored choices.
+		/// </summary>
+		OnClick = 0,
+		OnHover = 1,
+		OnPress = 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue = 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse = 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13,
+	}
+	
+} // namespace AnimationOrTween

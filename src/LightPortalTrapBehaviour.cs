@@ -1,0 +1,92 @@
+using UnityEngine;
+using GUI = GUIController;
+
+using System.Collections;
+
+/// <summary>
+/// Trap that removes airborne enemies from play and can award gold for each one.
+/// </summary>
+public class LightPortalTrapBehaviour : TrapBehaviour
+{
+    public AudioPlayer audioPlayer;
+
+    public GameObject trapFx;
+
+    /// <summary>
+    /// Enemies are moved here before being killed.
+    /// </summary>
+    public Vector3 lightPortalExitPlace = new Vector3(-999, -999, -999);
+
+    private GameController game;
+
+    private void Awake()
+    {
+        base.Awake();
+
+        game = GameObject.Find("GameController").GetComponent<GameController>();
+    }
+
+    private void Start()
+    {
+        base.Start();
+
+        audioPlayer.PlayAudio(0, false);
+    }
+
+    private void Update()
+    {
+        base.Update();
+
+        if (CheckTrigger())
+        {
+            currentCooldown = cooldown;
+            LightPortalTrap();
+        }
+    }
+
+    public void LightPortalTrap()
+    {
+        ArrayList _listRemove = new ArrayList();
+
+        Enemy[] list = new Enemy[enemyList.Count];
+        enemyList.CopyTo(list);
+
+        foreach (Enemy enemy in list)
+        {
+            if (enemy == null)
+                continue;
+
+            if (enemy.dead)
+                continue;
+
+            if (enemy.IsImmuneToTrap(trapId))
+                continue;
+
+            // The whole pass stops at the first enemy in the list that is not airborne, so enemies
+            // after it are skipped this time.
+            if (!enemy.isOnAir)
+            {
+                return;
+            }
+
+            trapFx.particleSystem.Play();
+
+            audioPlayer.PlayAudio(1, false);
+
+            enemy.transform.position = lightPortalExitPlace;
+
+            enemy.KillUnit();
+
+            // effectValue acts as a gold bounty per removed enemy; zero or less gives none.
+            if (effectValue > 0)
+            {
+                game.goldAmount += Mathf.RoundToInt(effectValue);
+            }
+        }
+
+        foreach (Enemy e in _listRemove)
+        {
+            enemyList.Remove(e);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Both callbacks are empty.
+/// </summary>
+public class PauseHandler : MonoBehaviour {
+	
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Tag names, which must match the tags set up in the project.
+/// </summary>
+public class Tags : MonoBehaviour {
+	public const string gameController 			= "GameController";
+	public const string guiController 			= "GuiController";
+	public const string mainCamera 				= "MainCamera";
+	public const string guiCamera 				= "GUICamera";
+	public const string minimapCamera 			= "MinimapCamera";
+
+	public const string ground 					= "Ground";
+	public const string wall					= "Wall";
+
+	public const string player 					= "Player";
+	public const string enemy 					= "Enemy";
+
+	public const string spawnPoints 			= "SpawnPoints";
+	public const string waveHandler				= "WaveHandler";
+
+	public const string audioController			= "AudioController";
+
+	public const string grid1					= "Grid1";
+	public const string grid2					= "Grid2";
+	/// <summary>
+	/// The tag string differs from the field name.
+	/// </summary>
+	public const string gridWall				= "Grid3";
+}
