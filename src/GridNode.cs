@@ -12,7 +12,7 @@ public class GridNode : MonoBehaviour {
 	public Renderer rend;
 	
 	public int trapSize;
-	public enum NodeType { Ground = 1, Wall = 2 }
+	public enum NodeType { None = 0, Ground = 1, Wall = 2 }
 	public NodeType nodeType;
     public float nodeRotation;
 

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TurbineFxTrigger : MonoBehaviour
+{
+    public GameObject windFx;
+
+    public void StartFx()
+    {
+        windFx.particleSystem.Play();
+    }
+}
