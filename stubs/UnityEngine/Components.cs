@@ -132,9 +132,9 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
+		public Collider collider { get; set; }
+		public Vector3 point { get; set; }
+		public float distance { get; set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
@@ -382,6 +382,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string defaultClip;
+		/// <summary>Plays the default clip whenever the object becomes active, as Unity does.</summary>
+		public bool playAutomatically;
 		public AnimationState this[string name]
 		{
 			get

@@ -70,12 +70,20 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.Walk(false).ToList())
 				foreach (MonoBehaviour mb in t.gameObject.GetComponents<MonoBehaviour>())
 					if (!mb.awoken && t.gameObject.activeInHierarchy) Awake(mb);
+			PlayAutomatically(go);
 		}
 
 		internal static void Deactivated(GameObject go)
 		{
 			HashSet<GameObject> gone = new HashSet<GameObject>(go.transform.Walk(true).Select(t => t.gameObject));
 			foreach (Coroutine c in coroutines) if (gone.Contains(c.owner.gameObject)) c.done = true;
+		}
+
+		static void PlayAutomatically(GameObject go)
+		{
+			foreach (Transform t in go.transform.Walk(false).ToList())
+				foreach (Animation a in t.gameObject.GetComponents<Animation>())
+					if (a.playAutomatically) a.Play();
 		}
 
 		static void Awake(MonoBehaviour mb)
@@ -330,6 +338,8 @@ namespace UnityEngine
 			try { if (SceneBuilder != null) SceneBuilder(name); }
 			finally { building = false; }
 			AwakeAll();
+			foreach (GameObject go in Live())
+				if (go.transform.parent == null && go.activeInHierarchy) PlayAutomatically(go);
 			foreach (GameObject go in Live())
 				if (go.activeInHierarchy)
 					foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())

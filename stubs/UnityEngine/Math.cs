@@ -214,6 +214,7 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int m) { LayerMask l; l.mask = m; return l; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 	}
 
 	public static class Mathf

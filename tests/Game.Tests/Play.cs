@@ -1,0 +1,34 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts a game as a fresh run of the program would: no saved data and the games' statics at
+/// their start values.
+/// </summary>
+public static class Play
+{
+	public static void Start(string game, string scene = null)
+	{
+		PlayerPrefs.filePath = null;
+		PlayerPrefs.DeleteAll();
+		GeneralConfig.allowAudio = true;
+		GeneralConfig.allowMusic = true;
+		GeneralConfig.unlockedTrap = false;
+		GameController.isPaused = false;
+		Application.openedURLs.Clear();
+		Application.quitRequested = false;
+		Host.Start(game, scene);
+	}
+
+	public static string Text(string label)
+	{
+		return Host.Find(label).GetComponent<UILabel>().text;
+	}
+
+	public static bool Shown(string name)
+	{
+		return GameObject.Find(name) != null;
+	}
+}
