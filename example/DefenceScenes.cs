@@ -119,6 +119,8 @@ public static class DefenceScenes
 		progress.lbl_LevelDescription = Make.Label(levelInfo.transform, "Lbl_LevelDescription");
 		Make.Button(levelInfo.transform, "Btn_PlayLevel", menuObj, "OnClickPlayLevel");
 
+		Make.Obj("MenuBackdrop").AddComponent<LoadAssetBundle>().assetName = "MenuBackdrop";
+
 		// the shops, closed
 		menu.windowShopGem = GemShop(ui, menuObj);
 		menu.windowShopConsumable = ConsumableShop(ui);
@@ -679,6 +681,12 @@ public static class DefenceScenes
 		gui.cameraMinimap = Make.Obj("HudMinimap", h);
 		gui.spr_BlackFade = Make.Sprite(ui, "BlackFade", "Black").gameObject;
 		gui.loadingBg = Make.Inactive(Make.Obj("Window_LoadingBg", ui));
+		GameObject loading = Make.Obj("Window_Loading", ui);
+		LoadAssets loader = loading.AddComponent<LoadAssets>();
+		loader.lbl_Count = Make.Label(loading.transform, "Lbl_LoadCount");
+		loader.fill_Progress = Make.Child<UITexture>(loading.transform, "Fill_LoadProgress");
+		loader.bundleNames = new[] { "LevelProps", "LevelScenery" };
+		loader.bundleVersions = new[] { 1, 1 };
 		gui.panel_Floating = Make.Obj("Panel_Floating", ui).transform;
 		gui.prefabFloatingBar = FloatingBarPrefab();
 
@@ -877,10 +885,14 @@ public static class DefenceScenes
 	/// <summary>The world as the player sees it: the hero and the enemies in play.</summary>
 	public static string Describe()
 	{
-		GameObject gameObj = GameObject.Find("GameController");
-		if (gameObj == null) return null;
-		GameController game = gameObj.GetComponent<GameController>();
 		StringBuilder sb = new StringBuilder();
+		foreach (string content in new[] { "Backdrop(Clone)", "Scenery(Clone)" })
+			if (GameObject.Find(content) != null) sb.AppendLine("content package shown: " + content);
+		foreach (LevelPinItem pin in Host.All<LevelPinItem>())
+			if (pin.myCollider.enabled) sb.AppendLine("pin shown: " + pin.name);
+		GameObject gameObj = GameObject.Find("GameController");
+		if (gameObj == null) return sb.ToString();
+		GameController game = gameObj.GetComponent<GameController>();
 		if (game.player != null)
 		{
 			CharacterHealth health = game.player.GetComponent<CharacterHealth>();

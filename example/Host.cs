@@ -17,6 +17,7 @@ public static class Host
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Debug.quiet = quiet;
+		Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
 		EngineLoop.Reset();
 		Game = game;
 		if (game == "defence") DefenceScenes.Install();
@@ -33,7 +34,7 @@ public static class Host
 	{
 		GameObject go = GameObject.Find(name);
 		// What the player sees on it will do too: a sprite's name or a label's text.
-		if (go == null) go = All<UISprite>().Where(s => s.spriteName == name).Select(s => s.gameObject).FirstOrDefault();
+		if (go == null) go = All<UISprite>().Where(s => s.spriteName == name).Select(s => s.gameObject).OrderBy(g => g.GetComponent<Collider>() == null).FirstOrDefault();
 		if (go == null) go = All<UILabel>().Where(l => l.text == name).Select(l => l.gameObject).FirstOrDefault();
 		if (go == null) throw new ArgumentException("no active object " + name);
 		return go;
@@ -61,7 +62,10 @@ public static class Host
 			TapWorld(go.transform.position);
 			return;
 		}
-		UICamera.lastHit = new RaycastHit { collider = go.GetComponent<Collider>(), point = go.transform.position };
+		// A widget whose collider is off cannot be hit.
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) throw new ArgumentException(go.name + " cannot be tapped now");
+		UICamera.lastHit = new RaycastHit { collider = collider, point = go.transform.position };
 		UICamera.Notify(go, "OnPress", true);
 		UICamera.Notify(go, "OnPress", false);
 		UICamera.Notify(go, "OnClick", null);
@@ -134,9 +138,11 @@ public static class Host
 			if (go.name.StartsWith("Window")) windows.Add(go.name);
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.text != "" && label.alpha > 0) sb.AppendLine("  " + go.name + ": " + label.text);
-			UISprite sprite = go.GetComponent<UISprite>();
-			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) && sprite.alpha > 0)
-				sb.AppendLine("  " + go.name + (sprite.spriteName == go.name ? "" : " [" + sprite.spriteName + "]") + (sprite.fillAmount < 1 ? " fill " + sprite.fillAmount.ToString("0.00") : ""));
+			UIBasicSprite sprite = go.GetComponent<UIBasicSprite>();
+			string spriteName = sprite is UISprite ? ((UISprite)sprite).spriteName : go.name;
+			if (sprite != null && !string.IsNullOrEmpty(spriteName) && sprite.alpha > 0)
+				sb.AppendLine("  " + go.name + (spriteName == go.name ? "" : " [" + spriteName + "]") + (sprite.fillAmount < 1 ? " fill " + sprite.fillAmount.ToString("0.00") : "")
+					+ (sprite.color.r < 1 || sprite.color.a < 1 ? " " + sprite.color : ""));
 			GUIText text = go.GetComponent<GUIText>();
 			if (text != null && text.enabled) sb.AppendLine("  " + go.name + ": " + text.text);
 			GUITexture tex = go.GetComponent<GUITexture>();

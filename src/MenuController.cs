@@ -260,6 +260,8 @@ public class MenuController : MonoBehaviour
 
     public void OnClickGemShop()
     {
+        isGemShopActive = true;
+        windowShopGem.Init(OnShopEvent);
     }
 
     /// <summary>
