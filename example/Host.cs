@@ -83,7 +83,9 @@ public static class Host
 	/// <summary>The mouse pressed and released over the screen point of a place in the world.</summary>
 	public static void TapWorld(Vector3 world)
 	{
+		// The pointer hovers there first, as a mouse does before it clicks.
 		Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+		EngineLoop.Step(Time.fixedDeltaTime);
 		Press("mouse0");
 		Release("mouse0");
 		EngineLoop.Step(Time.fixedDeltaTime);

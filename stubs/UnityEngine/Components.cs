@@ -408,7 +408,10 @@ namespace UnityEngine
 		public Vector3[] corners = new Vector3[0];
 	}
 
-	/// <summary>Walks in a straight line to its destination at its speed and stops exactly on it.</summary>
+	/// <summary>
+	/// Walks in a straight line to its destination at its speed and stops exactly on it. Stop pauses
+	/// the current path until Resume.
+	/// </summary>
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f;
@@ -433,7 +436,8 @@ namespace UnityEngine
 
 		public void Stop() { stopped = true; currentVelocity = Vector3.zero; }
 		public void Resume() { stopped = false; }
-		public void ResetPath() { hasPath = false; currentVelocity = Vector3.zero; }
+		/// <summary>Drops the path, and with it a pause on that path.</summary>
+		public void ResetPath() { hasPath = false; stopped = false; currentVelocity = Vector3.zero; }
 		public bool SetDestination(Vector3 target) { destination = target; return true; }
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
 		{
@@ -481,8 +485,8 @@ namespace UnityEngine
 		{
 			Vector3 c = transform.position;
 			float x = (s.x - Screen.width / 2f) / PixelsPerUnit + c.x, y = (s.y - Screen.height / 2f) / PixelsPerUnit;
-			if (orthographic) return new Ray(new Vector3(x, y + c.y, c.z - 1000), new Vector3(0, 0, 1));
-			return new Ray(new Vector3(x, c.y + 1000, y + c.z), new Vector3(0, -1, 0));
+			if (orthographic) return new Ray(new Vector3(x, y + c.y, c.z), new Vector3(0, 0, 1));
+			return new Ray(new Vector3(x, c.y, y + c.z), new Vector3(0, -1, 0));
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
