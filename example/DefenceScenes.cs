@@ -379,10 +379,13 @@ public static class DefenceScenes
 		GameObject wall = Make.Obj("Wall", null, null, "Wall");
 		wall.transform.position = new Vector3(0, 1, 12);
 		Make.Box(wall, new Vector3(80, 2, 1));
+		GameObject westWall = Make.Obj("WestWall", null, null, "Wall");
+		westWall.transform.position = new Vector3(-28, 1, 0);
+		Make.Box(westWall, new Vector3(1, 2, 60));
 
 		Transform points = Make.Obj("SpawnPoints", null, "SpawnPoints").transform;
 		Make.Obj("SpawnPointPlayer", points, new Vector3(0, 0, 0));
-		Make.Obj("SpawnPoint1", points, new Vector3(-25, 0, 5));
+		Make.Obj("SpawnPoint1", points, new Vector3(-25, 0, 4));
 		Make.Obj("SpawnPoint2", points, new Vector3(-25, 0, -5));
 		GameObject goal = Make.Obj("GoalPoint1", points, new Vector3(25, 0, 0));
 		Make.Box(goal, new Vector3(2, 4, 20), true);
@@ -465,7 +468,7 @@ public static class DefenceScenes
 		GridMap grid2 = Make.Obj("Grid2", null, "Grid2").AddComponent<GridMap>();
 		GridWall grid3 = Make.Obj("Grid3", null, "Grid3").AddComponent<GridWall>();
 		for (int i = 0; i < 6; i++)
-			Node(grid1.transform, "Node" + (i + 1), new Vector3(-10 + i * 5, 0, 3), GridNode.NodeType.Ground, 1, 0);
+			Node(grid1.transform, "Node" + (i + 1), new Vector3(-10 + i * 5, 0, 2), GridNode.NodeType.Ground, 1, 0);
 		for (int i = 0; i < 3; i++)
 			Node(grid2.transform, "BigNode" + (i + 1), new Vector3(-5 + i * 10, 0, -4), GridNode.NodeType.Ground, 2, 0);
 		grid3.cachedNodes = new GridNode[0];
@@ -631,7 +634,11 @@ public static class DefenceScenes
 			anim.AddClip("Trigger", new AnimationClip(1f, new AnimationEvent(0.3f, "ShootBall")));
 		}
 		if (typeof(T) == typeof(DartsTrapBehaviour))
+		{
+			// From the wall the darts reach over the path.
 			Make.Fx("Darts", trap.transform);
+			area.GetComponent<BoxCollider>().size = new Vector3(2, 2, 18);
+		}
 		if (typeof(T) == typeof(DummyTrapBehaviour))
 			trap.AddComponent<CharacterHealth>();
 		if (typeof(T) == typeof(ExhaustTrapBehaviour))

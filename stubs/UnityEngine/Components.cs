@@ -49,9 +49,9 @@ namespace UnityEngine
 		{
 			Vector3 oc = ray.origin - WorldCenter;
 			float b = Vector3.Dot(oc, ray.direction), c = Vector3.Dot(oc, oc) - WorldRadius * WorldRadius, h = b * b - c;
+			// As in Unity, a ray that starts inside a collider does not hit it.
 			distance = h < 0 ? 0 : -b - (float)Math.Sqrt(h);
-			if (h >= 0 && distance < 0) distance = 0;
-			return h >= 0 && -b + Math.Sqrt(h) >= 0;
+			return h >= 0 && c > 0 && distance >= 0;
 		}
 	}
 
@@ -91,8 +91,8 @@ namespace UnityEngine
 				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
 				tmin = Math.Max(tmin, Math.Min(t1, t2)); tmax = Math.Min(tmax, Math.Max(t1, t2));
 			}
-			distance = Math.Max(0, tmin);
-			return tmax >= tmin && tmax >= 0;
+			distance = tmin;
+			return tmax >= tmin && tmin > 0;
 		}
 	}
 
