@@ -386,7 +386,7 @@ public static class DefenceScenes
 		Transform points = Make.Obj("SpawnPoints", null, "SpawnPoints").transform;
 		Make.Obj("SpawnPointPlayer", points, new Vector3(0, 0, 0));
 		Make.Obj("SpawnPoint1", points, new Vector3(-25, 0, 4));
-		Make.Obj("SpawnPoint2", points, new Vector3(-25, 0, -5));
+		Make.Obj("SpawnPoint2", points, new Vector3(-25, 0, -4));
 		GameObject goal = Make.Obj("GoalPoint1", points, new Vector3(25, 0, 0));
 		Make.Box(goal, new Vector3(2, 4, 20), true);
 		goal.AddComponent<TriggerArea>();
@@ -470,7 +470,7 @@ public static class DefenceScenes
 		for (int i = 0; i < 6; i++)
 			Node(grid1.transform, "Node" + (i + 1), new Vector3(-10 + i * 5, 0, 2), GridNode.NodeType.Ground, 1, 0);
 		for (int i = 0; i < 3; i++)
-			Node(grid2.transform, "BigNode" + (i + 1), new Vector3(-5 + i * 10, 0, -4), GridNode.NodeType.Ground, 2, 0);
+			Node(grid2.transform, "BigNode" + (i + 1), new Vector3(-5 + i * 10, 0, -2.5f), GridNode.NodeType.Ground, 2, 0);
 		grid3.cachedNodes = new GridNode[0];
 		grid3.auxNodes = new GridNode[2];
 		for (int i = 0; i < 2; i++)

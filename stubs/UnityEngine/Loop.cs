@@ -36,7 +36,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList()) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); touching.Clear(); Errors.Clear();
 			fixedAccumulator = 0; pendingLevel = null; building = inFrame = false;
-			Time.Reset(); Input.Reset();
+			Time.Reset(); Input.Reset(); Random.seed = 1;
 			Application.loadedLevel = 0; Application.loadedLevelName = null;
 		}
 

@@ -259,4 +259,287 @@ public class DefenceLevelTests
 		Assert.True(Host.Find("SawSparks").GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(Host.All<DartsTrapBehaviour>().Single().Used);
 	}
+
+	[Fact]
+	public void CannonSpringAndTurbineShootLaunchAndBlow()
+	{
+		Level(2, 1000, 5, 8, 12, 6);
+		HeroAside();
+		Host.Command("tap Btn_Trap1");
+		Host.Command("tap Node1");
+		Host.Command("tap ground -12 2");
+		// The ball meets the goblin on its way to the west wall and kills it there.
+		Host.Command("tap Btn_ReleaseWave");
+		WaitFor(() => !waves.WaveStarted, 20);
+		Assert.Equal(1000 - 90 + 10 + 20, game.goldAmount);
+		Assert.True(Host.Find("CannonSmoke").GetComponent<ParticleSystem>().isPlaying);
+
+		Place<SpringTrapBehaviour>("Btn_Trap2", "Node3");
+		Place<TurbineTrapBehaviour>("Btn_Trap3", "Node5");
+		Host.Command("tap Btn_ReleaseWave");
+		Enemy goblin = EnemyNear(new Vector3(0, 0, 2), 1f);
+		Host.Wait(1);
+		Assert.True(goblin.HealthPercent < 1);
+		Assert.True(goblin.rigidbody.velocity.y > 0);
+		Assert.Contains("Knocked", goblin.GetComponent<Animator>().played);
+		float health = goblin.HealthPercent;
+		EnemyNear(new Vector3(10, 0, 1.2f), 1f);
+		Host.Wait(1);
+		Assert.True(goblin.HealthPercent < health);
+		Assert.True(Host.Find("TurbineWind").GetComponent<ParticleSystem>().isPlaying);
+	}
+
+	[Fact]
+	public void DummyDrawsNearbyEnemiesAndExplodesWhenBroken()
+	{
+		Level(2, 1000, 6);
+		HeroAside();
+		Enemy goblin = EnemyNear(new Vector3(-10, 0, 2), 1.5f);
+		DummyTrapBehaviour dummy = Place<DummyTrapBehaviour>("Btn_Trap1", "Node1");
+		Assert.Contains(dummy.transform, goblin.charsTargets.Cast<Transform>());
+		dummy.GetComponent<CharacterHealth>().OnAttacked(goblin.gameObject, 100);
+		Assert.True(goblin.dead || goblin.HealthPercent < 1);
+		Host.Wait(0.1f);
+		Assert.True(dummy == null);
+		Assert.False(Host.Find("Node1").GetComponent<GridNode>().busyForTrap);
+	}
+
+	[Fact]
+	public void ExhaustPullsAndLightPortalTakesAirborneEnemiesForGold()
+	{
+		Level(2, 1000, 7, 9);
+		HeroAside();
+		Host.Command("tap Btn_Trap1");
+		Host.Command("tap BigNode1");
+		Host.Command("tap ground -7 -2.5");
+		LightPortalTrapBehaviour portal = Place<LightPortalTrapBehaviour>("Btn_Trap2", "BigNode2");
+		Host.Command("tap Btn_ReleaseWave");
+		WaitFor(() => !waves.WaveStarted, 60);
+		Host.Command("tap Btn_ReleaseWave");
+		Enemy goblin = null;
+		WaitFor(() => (goblin = Enemies().FirstOrDefault(e => Vector3.Distance(e.transform.position, new Vector3(-5, 0, -2.4f)) < 2f)) != null, 30);
+		WaitFor(() => Host.Find("ExhaustAir").GetComponent<ParticleSystem>().isPlaying, 2);
+		Assert.Contains("Knocked", goblin.GetComponent<Animator>().played);
+
+		// An enemy that comes over the portal in the air is taken for the bounty.
+		Enemy flyer = EnemyNear(portal.transform.position - new Vector3(3, 0, 0), 1.5f);
+		int gold = game.goldAmount;
+		flyer.OnThrowEvent(1, Vector3.up);
+		WaitFor(() => flyer.dead, 3);
+		Assert.True(flyer.dead);
+		Assert.Equal(gold + 15 + 10, game.goldAmount);
+	}
+
+	[Fact]
+	public void EnemiesOpenTheDoorFollowWaypointsChaseAndHitTheHero()
+	{
+		Level();
+		Animator door = Host.Find("Door").GetComponent<Animator>();
+		Assert.False(door.GetBool("opening"));
+		Host.Command("tap ground 6 1");
+		Host.Wait(1);
+		Host.Command("tap Btn_ReleaseWave");
+		Host.Wait(0.1f);
+		Assert.True(door.GetBool("opening"));
+		Assert.False(Play.Shown("EnergyField"));
+		Host.Wait(2.5f);
+		Assert.True(Play.Shown("EnergyField"));
+
+		CharacterHealth hero = game.player.GetComponent<CharacterHealth>();
+		Enemy goblin = EnemyNear(game.player.transform.position, 2.5f);
+		WaitFor(() => hero.HealthPoints < 200, 5);
+		Assert.Contains("Attack", goblin.GetComponent<Animator>().played);
+
+		goblin.ReceiveDamage(100);
+		WaitFor(() => !waves.WaveStarted, 10);
+		Assert.False(door.GetBool("opening"));
+	}
+
+	[Fact]
+	public void AWaypointSendsAnEnemyOnNearTheGoal()
+	{
+		Level();
+		HeroAside();
+		Enemy goblin = EnemyNear(new Vector3(11, 0, 0.5f), 1.5f);
+		Host.Wait(0.5f);
+		Vector3 goal = new Vector3(25, 0, 0);
+		Vector3 destination = goblin.GetComponent<MovAgent>().currentDestination;
+		Assert.True(Vector3.Distance(destination, goal) < 2.2f && destination != goal);
+	}
+
+	[Fact]
+	public void EnemiesShowAnHpBarAreKnockedBackAndDieForGoldAndTheStreak()
+	{
+		Level();
+		HeroAside();
+		Enemy goblin = EnemyNear(new Vector3(-20, 0, 3.5f), 2f);
+		Assert.Null(goblin.hpFloatingbar);
+		goblin.ReceiveDamage(15);
+		Assert.NotNull(goblin.hpFloatingbar);
+		Host.Wait(0.1f);
+		Assert.Equal(0.75f, Host.Find("HpBar_Fill").GetComponent<UISprite>().fillAmount, 2);
+
+		goblin.ReceiveDamage(0, 150, goblin.transform.position - new Vector3(1, 0, 0));
+		Assert.True(goblin.rigidbody.velocity.x > 0);
+		Assert.Contains("Knocked", goblin.GetComponent<Animator>().played);
+		Host.Wait(0.1f);
+		Assert.True(goblin.allowMove);
+
+		int gold = game.goldAmount;
+		goblin.ReceiveDamage(100);
+		Assert.Equal(gold + 10, game.goldAmount);
+		WaitFor(() => !waves.WaveStarted, 10);
+		Host.Wait(3.5f);
+		Host.Command("tap Btn_ReleaseWave");
+		Enemy second = EnemyNear(new Vector3(-20, 0, 3.5f), 2f);
+		second.ReceiveDamage(100);
+		Enemy third = EnemyNear(new Vector3(-20, 0, 3.5f), 2f);
+		third.ReceiveDamage(100);
+		Assert.Equal(1, game.killStreak);
+		Host.Wait(0.1f);
+		Assert.Equal("1", Play.Text("Lbl_KillStreak"));
+		Host.Wait(3.5f);
+		Assert.False(Play.Shown("KillStreak"));
+		Assert.Equal(1, game.highestKillStreak);
+	}
+
+	[Fact]
+	public void LosingTheLastDefensePointIsDefeat()
+	{
+		Level();
+		HeroAside();
+		waves.currentDefensePoints = 1;
+		Host.Command("tap Btn_ReleaseWave");
+		WaitFor(() => Play.Shown("Window_Defeat"), 30);
+		Assert.True(GameController.isPaused);
+		Assert.Equal("1", Play.Text("Lbl_DefeatWaves"));
+		Assert.Equal("0", Play.Text("Lbl_DefeatRecord"));
+		Host.Command("tap Btn_DefeatReplay");
+		Assert.Equal("Level2", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void PotionsHealWithACooldownAndSellMoreWhenOut()
+	{
+		Level();
+		CharacterHealth hero = game.player.GetComponent<CharacterHealth>();
+		hero.HealthPoints = 100;
+		Host.Command("tap Btn_HpPotion");
+		Assert.Equal(150, hero.HealthPoints);
+		Host.Command("press HPPotion");
+		Assert.Equal(150, hero.HealthPoints);
+		Assert.Equal("2", Play.Text("Lbl_HpPotion"));
+		Assert.Equal(2, PlayerPrefs.GetInt(PrefsKeys.ItemAmount("1")));
+		Host.Wait(5);
+		Host.Command("tap Btn_HpPotion");
+		Host.Wait(5);
+		Host.Command("tap Btn_HpPotion");
+		Assert.Equal("BUY", Play.Text("Lbl_HpPotion"));
+
+		PlayerPrefs.SetInt("GemPoints", 20);
+		Host.Command("tap Btn_HpPotion");
+		Assert.True(Play.Shown("Window_PopupAmount"));
+		Assert.Equal("20", Play.Text("Lbl_PopupGems"));
+		Host.Command("tap Btn_Plus");
+		Host.Command("tap Btn_BuyAmount");
+		Assert.True(Play.Shown("Window_PopupAmount"));
+		Host.Command("tap Btn_Less");
+		Host.Command("tap Btn_BuyAmount");
+		Assert.False(Play.Shown("Window_PopupAmount"));
+		Assert.Equal(5, PlayerPrefs.GetInt("GemPoints"));
+		Host.Wait(0.1f);
+		Assert.Equal("1", Play.Text("Lbl_HpPotion"));
+
+		hero.ManaPoints = 10;
+		Host.Command("tap Btn_MpPotion");
+		Assert.Equal(50, hero.ManaPoints, 0);
+	}
+
+	[Fact]
+	public void TheResurrectItemEndsTheRespawnWait()
+	{
+		Level();
+		PlayerPrefs.SetInt(PrefsKeys.ItemAmount("3"), 1);
+		game.GetComponent<ConsumableHandler>().Setup();
+		game.player.GetComponent<CharacterHealth>().OnAttacked(game.gameObject, 500);
+		Host.Wait(0.1f);
+		Assert.Equal("1", Play.Text("Lbl_RespawnItems"));
+		Host.Command("tap Btn_RespawnItem");
+		Assert.False(game.playerDead);
+		Assert.False(Play.Shown("Window_Respawn"));
+		Assert.Equal(0, PlayerPrefs.GetInt(PrefsKeys.ItemAmount("3")));
+	}
+
+	[Fact]
+	public void HudPausesTogglesTurnsTheCameraAndQuits()
+	{
+		Level();
+		Host.Command("tap Btn_Option");
+		Assert.True(Play.Shown("Window_Pause"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(0.3f, Host.Find("Music").GetComponent<AudioSource>().volume, 2);
+		Host.Command("tap Toggle_Music");
+		Host.Command("tap Toggle_Audio");
+		Assert.False(GeneralConfig.allowMusic);
+		Assert.True(Host.Find("Music").GetComponent<AudioSource>().mute);
+		Assert.True(Host.Find("Sfx").GetComponent<AudioSource>().mute);
+		Host.Command("tap Btn_Resume");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Play.Shown("Window_Pause"));
+
+		Host.Command("tap Toggle_Bag");
+		Assert.Equal(Vector3.zero, Host.Find("BagItems").transform.localPosition);
+		Host.Command("tap Btn_TurnRight");
+		Host.Command("press TurnCamRight");
+		Assert.Equal(180f, Host.Find("CameraRig").transform.eulerAngles.y, 1);
+		Host.Command("tap Btn_TurnLeft");
+		Assert.Equal(90f, Host.Find("CameraRig").transform.eulerAngles.y, 1);
+
+		game.player.GetComponent<CharacterHealth>().HealthPoints = 50;
+		Host.Wait(0.1f);
+		Assert.Equal(0.25f, Host.Find("Fill_HpBar").GetComponent<UISprite>().fillAmount, 2);
+
+		Host.Command("tap Btn_FloatingText");
+		Host.Wait(0.1f);
+		Assert.Equal("Evil II", Play.Text("Lbl_FloatingText"));
+
+		Host.Command("tap Btn_Option");
+		Host.Command("tap Btn_Restart");
+		Assert.Equal("Level2", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+		Host.Command("tap Btn_Option");
+		Host.Command("tap Btn_QuitLevel");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+		Assert.False(GameController.isPaused);
+	}
+
+	[Fact]
+	public void VictoryAwardsStarsGemsXpAndUnlocksTheNextLevelAndItsTrap()
+	{
+		Level();
+		game.highestKillStreak = 4;
+		game.GameOver("Win");
+		Host.Wait(4.1f);
+		Assert.True(Play.Shown("Window_Victory"));
+		Assert.Equal("Old Mill", Play.Text("Lbl_RewardLevel"));
+		// 4 for the streak, 5 + 5 for the deeds, 5 + 5 + 10 for three stars.
+		Assert.Equal("34", Play.Text("Lbl_RewardGems"));
+		Assert.Equal(34, PlayerPrefs.GetInt("GemPoints"));
+		Assert.Equal(3, PlayerPrefs.GetInt(PrefsKeys.StarsOnLevel(2)));
+		Assert.Equal(3, PlayerPrefs.GetInt("SceneryLevelProfile"));
+		Assert.Equal(1, PlayerPrefs.GetInt(PrefsKeys.TrapStatus("3")));
+		Assert.True(GeneralConfig.unlockedTrap);
+		// 60 xp for the stars and 60 more for the new best: one level up, 20 left.
+		Assert.Equal(2, PlayerPrefs.GetInt(PrefsKeys.CharLevel(1)));
+		Assert.Equal(20, PlayerPrefs.GetInt("xpPoints"));
+		Host.Wait(3);
+		Assert.True(Play.Shown("Star3"));
+		Assert.True(Play.Shown("Btn_Replay"));
+		Host.Wait(3);
+		Assert.Equal("+1", Play.Text("Lbl_LevelsReceived"));
+		Host.Command("tap Btn_Menu");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+		Assert.True(Play.Shown("Tooltip_TrapUnlocked"));
+	}
 }
