@@ -424,7 +424,8 @@ public static class DefenceScenes
 		// the game controller
 		GameObject gameObj = Make.Obj("GameController", null, "GameController");
 		GameController game = gameObj.AddComponent<GameController>();
-		gameObj.AddComponent<InputHandler>();
+		// Input starts off; GameController turns it on unless a tutorial runs.
+		gameObj.AddComponent<InputHandler>().allowInput = false;
 		TrapHandler traps = gameObj.AddComponent<TrapHandler>();
 		ConsumableHandler consumables = gameObj.AddComponent<ConsumableHandler>();
 		RewardHandler reward = gameObj.AddComponent<RewardHandler>();
@@ -805,10 +806,11 @@ public static class DefenceScenes
 	static GameObject Tooltip(Transform ui, string name, string text, GameObject closeTarget)
 	{
 		GameObject tip = Make.Inactive(Make.Obj(name, ui));
-		Make.Sprite(tip.transform, name + "_Bg", "Tooltip_Bg");
-		Make.Label(tip.transform, name + "_Text", text);
+		string shortName = name.Substring(7);
+		Make.Sprite(tip.transform, shortName + "_Bg", "Tooltip_Bg");
+		Make.Label(tip.transform, shortName + "_Text", text);
 		if (closeTarget != null)
-			Make.Button(tip.transform, "Btn_Close" + name.Substring(7), closeTarget, "OnClickCloseTooltip");
+			Make.Button(tip.transform, "Btn_Close" + shortName, closeTarget, "OnClickCloseTooltip");
 		return tip;
 	}
 
