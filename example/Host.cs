@@ -19,6 +19,7 @@ public static class Host
 		Debug.quiet = quiet;
 		Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
 		EngineLoop.Reset();
+		fingers.Clear();
 		Game = game;
 		if (game == "defence") DefenceScenes.Install();
 		else if (game == "platformer") PlatformerScenes.Install();
@@ -55,6 +56,8 @@ public static class Host
 			Input.mousePosition = new Vector3(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2, 0);
 			Press("Fire1");
 			Release("Fire1");
+			// A frame more, for whatever reads the button's press after it.
+			EngineLoop.Step(Time.fixedDeltaTime);
 			return;
 		}
 		if (WorldLayers.Contains(LayerMask.LayerToName(go.layer)))
@@ -102,18 +105,33 @@ public static class Host
 		EngineLoop.Step(Time.fixedDeltaTime);
 	}
 
-	/// <summary>Holds a button or key for one frame, as a press.</summary>
+	/// <summary>
+	/// Holds a virtual button or a key until its release; an on-screen pad of the old GUI is held
+	/// by a finger on it.
+	/// </summary>
 	public static void Press(string button)
 	{
-		Input.Press(button);
+		GameObject pad = GameObject.Find(button);
+		if (pad != null && pad.GetComponent<GUITexture>() != null)
+		{
+			Rect r = pad.GetComponent<GUITexture>().pixelInset;
+			Vector3 p = pad.transform.position;
+			Touch touch = new Touch { position = new Vector2(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2), phase = TouchPhase.Stationary };
+			fingers[button] = touch;
+			Input.touches = fingers.Values.ToArray();
+		}
+		else Input.Press(button);
 		EngineLoop.Step(Time.fixedDeltaTime);
 	}
 
 	public static void Release(string button)
 	{
-		Input.Release(button);
+		if (fingers.Remove(button)) Input.touches = fingers.Values.ToArray();
+		else Input.Release(button);
 		EngineLoop.Step(Time.fixedDeltaTime);
 	}
+
+	static readonly Dictionary<string, Touch> fingers = new Dictionary<string, Touch>();
 
 	/// <summary>What an NGUI button bound in a scene sends to its target.</summary>
 	public static void Send(GameObject go, string method, string arg = null)

@@ -309,7 +309,7 @@ public static class PlatformerScenes
 		go.AddComponent<Rigidbody2D>().fixedAngle = true;
 		EnemyAI ai = go.AddComponent<EnemyAI>();
 		ai.walkSpeed = speed;
-		ai.killBox = Side(go.transform, name + "_KillBox", new Vector3(0, 0.7f, 0), new Vector2(0.8f, 0.4f));
+		ai.killBox = Side(go.transform, name + "_KillBox", new Vector3(0, 0.9f, 0), new Vector2(0.8f, 0.4f));
 		ai.killBox.isKillbox = true;
 		ai.killer = Body(name + "_Killer", go.transform, position, new Vector2(0.8f, 0.8f), true, "Enemy");
 		ai.rCol = Side(go.transform, name + "_Side", new Vector3(0.6f, 0, 0), new Vector2(0.2f, 0.6f));
@@ -348,7 +348,7 @@ public static class PlatformerScenes
 		go.AddComponent<Rigidbody2D>().fixedAngle = true;
 		FireSpitterAI ai = go.AddComponent<FireSpitterAI>();
 		ai.startLeft = true;
-		ai.killBox = Side(go.transform, "Spitter_KillBox", new Vector3(0, 0.7f, 0), new Vector2(0.8f, 0.4f));
+		ai.killBox = Side(go.transform, "Spitter_KillBox", new Vector3(0, 0.9f, 0), new Vector2(0.8f, 0.4f));
 		ai.killBox.isKillbox = true;
 		ai.killer = Body("Spitter_Killer", go.transform, position, new Vector2(0.8f, 0.8f), true, "Enemy");
 		ai.rCol = Side(go.transform, "Spitter_Side", new Vector3(0.6f, 0, 0), new Vector2(0.2f, 0.6f));

@@ -5,11 +5,12 @@ using UnityEngine;
 /// </summary>
 public class ADScript : MonoBehaviour {
 
+	public const string moreGamesUrl = "http://promo.example/more-games";
+
 	// Update is called once per frame
 	void Update () {
 		if (guiTexture.HitTest(Input.mousePosition) && Input.GetButtonUp("Fire1")) {
-			string adurl="http://promo.example/more-games";
-			Application.OpenURL(adurl);
+			Application.OpenURL(moreGamesUrl);
 		}
 	}
 }

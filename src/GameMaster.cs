@@ -335,7 +335,7 @@ public class GameMaster : MonoBehaviour {
 	
 	public void ShowMoreApps()
 	{
-		
+		Application.OpenURL(ADScript.moreGamesUrl);
 	}
 	
 	public void ShowStaticInt() {

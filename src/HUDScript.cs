@@ -71,7 +71,8 @@ public class HUDScript : MonoBehaviour {
 	
 	
 	void Start () {
-		
+		// Statics outlive scene loads, so a retry from the pause screen would start paused.
+		paused = false;
 		newLife = false;
 		noNewLife = false;
 		

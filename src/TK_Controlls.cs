@@ -207,14 +207,14 @@ public class TK_Controlls : MonoBehaviour {
 		
 		#region ButtonShit
 		
-		if (leftDown && canGetHit) {
+		if ((leftDown || butLeft.isPressed) && canGetHit) {
 			
 			moveX = speed * -1;
 			canStop = true;
 			actualSpeed += 1;
 		}
 		
-		if (rightDown && canGetHit) {
+		if ((rightDown || butRight.isPressed) && canGetHit) {
 			
 			moveX = speed;
 			canStop = true;
@@ -228,16 +228,24 @@ public class TK_Controlls : MonoBehaviour {
 		
 		// jumpisPressed edge-detects the press, so holding jump fires once. Release is required
 		// before the next jump.
-		if (jumpDown && !jumpisPressed && canGetHit) {
+		if ((jumpDown || butUp.isPressed) && !jumpisPressed && canGetHit) {
 			
 			jumpisPressed = true;
 			doJump = true;
 		}
 		
-		if (!jumpDown) {
+		if (!jumpDown && !butUp.isPressed) {
 			
 			jumpisPressed = false;
 			
+		}
+		// The down pad stomps once per press, as the jump does.
+		if (butDown.isPressed && !stompisPressed && canGetHit) {
+			stompisPressed = true;
+			doStump = true;
+		}
+		if (!butDown.isPressed) {
+			stompisPressed = false;
 		}
 		#endregion
 		

@@ -9,10 +9,11 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-	public static void Start(string game, string scene = null)
+	public static void Start(string game, string scene = null, System.Action saved = null)
 	{
 		PlayerPrefs.filePath = null;
 		PlayerPrefs.DeleteAll();
+		if (saved != null) saved();
 		GeneralConfig.allowAudio = true;
 		GeneralConfig.allowMusic = true;
 		GeneralConfig.unlockedTrap = false;

@@ -1,0 +1,210 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The platformer, played from the scenes the start builds.</summary>
+public class PlatformerTests
+{
+	static GameMaster master;
+	static GameObject timmy;
+
+	static void Start(string scene = null, System.Action saved = null)
+	{
+		Play.Start("platformer", scene, saved);
+		master = Host.Find("GameMaster").GetComponent<GameMaster>();
+		GameMaster.isSoundOn = 0;
+		GameMaster.isMusicOn = 0;
+		HUDScript.paused = false;
+		HUDScript.stageEnd = false;
+		TK_Controlls.giveExtraLife = false;
+		if (scene != null && scene.StartsWith("Stage") && scene != "StageSel") timmy = Host.Find("Timmy");
+	}
+
+	static string Texture(string name)
+	{
+		return Host.Find(name).GetComponent<GUITexture>().texture.name;
+	}
+
+	static string Text(string name)
+	{
+		return Host.Find(name).GetComponent<GUIText>().text;
+	}
+
+	/// <summary>Walks right until the player is at x, then stops.</summary>
+	static void WalkTo(float x)
+	{
+		Host.Command("press D");
+		for (int i = 0; i < 500 && timmy.transform.position.x < x; i++) Host.Wait(0.02f);
+		Host.Command("release D");
+	}
+
+	[Fact]
+	public void SplashFadesToTheMenuWithTheGameMasterKeptAndItsMusicLater()
+	{
+		Play.Start("platformer", null, () =>
+		{
+			PlayerPrefs.SetInt("stage1", 3);
+			PlayerPrefs.SetInt("stage2", 2);
+			PlayerPrefs.SetInt("MusicOn", 1);
+		});
+		GameMaster first = Host.Find("GameMaster").GetComponent<GameMaster>();
+		Assert.Equal(5, GameMaster.totalStars);
+		Assert.Equal(1, GameMaster.isMusicOn);
+		Host.Wait(2.5f);
+		Assert.Equal("Splash", Application.loadedLevelName);
+		Host.Wait(0.5f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Same(first, Host.Find("GameMaster").GetComponent<GameMaster>());
+		Assert.Single(EngineLoop.Live(), g => g.name == "GameMaster");
+		Assert.Equal("MenuMusic", first.audio.clip.name);
+		Assert.True(first.audio.isPlaying);
+		Assert.Equal(0f, first.audio.volume);
+	}
+
+	[Fact]
+	public void MainMenuSwitchesSavesOpensCreditsAndExits()
+	{
+		Start("MainMenu");
+		Host.Command("tap But_Music");
+		Host.Wait(0.02f);
+		Assert.Equal(1, PlayerPrefs.GetInt("MusicOn"));
+		Assert.Equal("But_Music_Off", Texture("But_Music"));
+		Assert.Equal(0f, master.audio.volume);
+		Host.Command("tap But_Music");
+		Host.Wait(0.02f);
+		Assert.Equal(0.2f, master.audio.volume, 2);
+		Host.Command("tap But_Sfx");
+		Host.Wait(0.02f);
+		Assert.Equal(1, PlayerPrefs.GetInt("SoundOn"));
+
+		Host.Command("tap But_Credits");
+		Assert.True(Play.Shown("Screen_Credits"));
+		Assert.False(Play.Shown("But_Play"));
+		Host.Command("tap But_CloseCredits");
+		Host.Wait(0.5f);
+		Assert.True(Play.Shown("But_Play"));
+
+		Host.Command("tap But_MoreGames");
+		Assert.Equal(ADScript.moreGamesUrl, Application.openedURLs.Last());
+		Host.Command("tap But_Exit");
+		Host.Wait(0.7f);
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void PlayGoesToStageSelectWhereLockedStagesRefuseAndOpenOnesLoad()
+	{
+		Start("MainMenu", () => PlayerPrefs.SetInt("stage1", 2));
+		Host.Command("tap But_Play");
+		Host.Wait(1);
+		Assert.Equal("StageSel", Application.loadedLevelName);
+		Host.Wait(0.2f);
+		Assert.Equal("Stars2", Texture("But_Stage1"));
+		Assert.Equal("Unlocked", Texture("Lock_Stage2"));
+		Assert.Equal("Locked", Texture("Lock_Stage3"));
+		Host.Command("tap But_Stage3");
+		Host.Wait(1.2f);
+		Assert.Equal("StageSel", Application.loadedLevelName);
+		Host.Command("tap But_Stage2");
+		Host.Wait(1.2f);
+		Assert.Equal("Stage2", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void StageSelectBackReturnsToTheMenu()
+	{
+		Start("StageSel");
+		Host.Command("tap But_Back");
+		Host.Wait(1);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void HudPausesContinuesAndLeavesFromThePause()
+	{
+		Start("Stage1");
+		Host.Command("tap Hud_Pause");
+		Assert.True(Play.Shown("Screen_Pause"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("Pause_Off", Texture("Hud_Pause"));
+		Host.Command("tap P_Continue");
+		Assert.False(Play.Shown("Screen_Pause"));
+		Assert.Equal(1f, Time.timeScale);
+
+		Host.Command("tap Hud_Pause");
+		Host.Command("tap P_StageSel");
+		Host.Wait(1);
+		Assert.Equal("StageSel", Application.loadedLevelName);
+		Host.Wait(0.7f);
+		Assert.True(Play.Shown("Btn_CloseAd"));
+		Assert.Equal(0f, Time.timeScale);
+		Host.Command("tap Btn_CloseAd");
+		Assert.False(Play.Shown("Btn_CloseAd"));
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void EverySecondRetryShowsTheInterstitial()
+	{
+		Start("Stage1");
+		Host.Command("tap Hud_Pause");
+		Host.Command("tap P_Retry");
+		Host.Wait(1.5f);
+		Assert.Equal("Stage1", Application.loadedLevelName);
+		Assert.False(Play.Shown("Btn_CloseAd"));
+		Host.Command("tap Hud_Pause");
+		Host.Command("tap P_Retry");
+		Host.Wait(1.5f);
+		Assert.True(Play.Shown("Btn_CloseAd"));
+	}
+
+	[Fact]
+	public void LosingTheLastLifeIsGameOver()
+	{
+		Start("Stage1");
+		LifeCount.lifesLeft = 1;
+		WalkTo(21);
+		Host.Wait(2);
+		Assert.Equal(0, LifeCount.lifesLeft);
+		Assert.True(Play.Shown("Screen_GameOver"));
+		Assert.False(Play.Shown("HudElements"));
+		Host.Command("tap GO_Exit");
+		Host.Wait(1);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheExitClearsTheStageWithStarsSavedAndLeadsToTheNext()
+	{
+		Start("Stage1");
+		CoinCount.actualCoins = CoinCount.totalCoins;
+		timmy.transform.position = new Vector3(78, 0.5f, 0);
+		WalkTo(80);
+		Host.Wait(3.5f);
+		Assert.True(Play.Shown("Screen_StageClear"));
+		Assert.True(Play.Shown("Star3"));
+		Assert.Equal("4 / 4", Text("Txt_FinalCoins"));
+		Host.Wait(0.1f);
+		Assert.Equal(3, PlayerPrefs.GetInt("stage1"));
+		Assert.False(TK_Controlls.canGetHit);
+
+		Host.Command("tap SC_Next");
+		Host.Wait(1.1f);
+		Assert.Equal("Stage2", Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt("RateCount"));
+	}
+
+	[Fact]
+	public void ALostLifeOrAMissedCoinCostsAStar()
+	{
+		Start("Stage1", () => PlayerPrefs.SetInt("stage1", 3));
+		LifeCount.lifesLeft = 2;
+		timmy.transform.position = new Vector3(78, 0.5f, 0);
+		WalkTo(80);
+		Host.Wait(3.5f);
+		Assert.True(Play.Shown("Cross2"));
+		Assert.True(Play.Shown("Cross3"));
+		Assert.Equal(1, Host.Find("HUDScript").GetComponent<HUDScript>().starGet);
+		Assert.Equal(3, PlayerPrefs.GetInt("stage1"));
+	}
+}
