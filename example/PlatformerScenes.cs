@@ -258,7 +258,7 @@ public static class PlatformerScenes
 
 		Walker("Walker", new Vector3(20, 0.5f, 0), 0.5f);
 		// A walker passing under the player's feet meets its kill box, not its body: a stomp.
-		Walker("LowWalker", new Vector3(32, -0.6f, 0), 0.5f);
+		Walker("LowWalker", new Vector3(35, -0.6f, 0), 0.5f);
 		Body("Water", null, new Vector3(30, 0.5f, 0), new Vector2(4, 2), true, "Water");
 		Spitter(new Vector3(44, 0.5f, 0));
 		Stompy(new Vector3(48, 1.5f, 0));
@@ -347,6 +347,7 @@ public static class PlatformerScenes
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<Rigidbody2D>().fixedAngle = true;
 		FireSpitterAI ai = go.AddComponent<FireSpitterAI>();
+		ai.walkSpeed = 0.5f;
 		ai.startLeft = true;
 		ai.killBox = Side(go.transform, "Spitter_KillBox", new Vector3(0, 0.9f, 0), new Vector2(0.8f, 0.4f));
 		ai.killBox.isKillbox = true;
@@ -364,7 +365,7 @@ public static class PlatformerScenes
 
 	static void Stompy(Vector3 position)
 	{
-		GameObject go = Body("Stompy", null, position, new Vector2(2, 1), true, "Enemy");
+		GameObject go = Body("Stompy", null, position, new Vector2(2, 1), true);
 		go.AddComponent<Rigidbody2D>().isKinematic = true;
 		StompyScript stompy = go.AddComponent<StompyScript>();
 		stompy.delay = 0.5f;

@@ -208,3 +208,192 @@ public class PlatformerTests
 		Assert.Equal(3, PlayerPrefs.GetInt("stage1"));
 	}
 }
+
+/// <summary>A platformer stage: the player, coins, lives and the hazards along the way.</summary>
+public class PlatformerStageTests
+{
+	static GameObject timmy;
+	static TK_Controlls player;
+	static Rigidbody2D body;
+
+	static void Stage()
+	{
+		Play.Start("platformer", "Stage1");
+		GameMaster.isSoundOn = 0;
+		HUDScript.stageEnd = false;
+		TK_Controlls.giveExtraLife = false;
+		timmy = Host.Find("Timmy");
+		player = timmy.GetComponent<TK_Controlls>();
+		body = timmy.GetComponent<Rigidbody2D>();
+	}
+
+	static void WalkTo(float x)
+	{
+		string key = x > timmy.transform.position.x ? "D" : "A";
+		Host.Command("press " + key);
+		for (int i = 0; i < 500 && TK_Controlls.canGetHit && (key == "D" ? timmy.transform.position.x < x : timmy.transform.position.x > x); i++) Host.Wait(0.02f);
+		Host.Command("release " + key);
+	}
+
+	[Fact]
+	public void ThePlayerWalksTurnsJumpsOnceInTheAirAndStomps()
+	{
+		Stage();
+		Host.Command("press D");
+		Host.Wait(0.2f);
+		Host.Command("release D");
+		Assert.True(timmy.transform.position.x > 3);
+		Host.Command("press Pad_Left");
+		Host.Wait(0.1f);
+		Host.Command("release Pad_Left");
+		Assert.False(player.facingRight);
+		Assert.True(timmy.transform.localScale.x < 0);
+
+		Host.Command("press Space");
+		Host.Command("release Space");
+		Assert.Equal(700f, body.velocity.y);
+
+		// Off the ground: one more jump, then no more, and a stomp from the down pad.
+		timmy.transform.position = new Vector3(2, 5, 0);
+		body.velocity = new Vector2(0, 0);
+		Host.Command("press Pad_Up");
+		Host.Command("release Pad_Up");
+		Assert.Equal(700f, body.velocity.y);
+		Assert.True(player.doubleJump);
+		body.velocity = new Vector2(0, 0);
+		Host.Command("press Space");
+		Host.Command("release Space");
+		Assert.Equal(0f, body.velocity.y);
+		timmy.transform.position = new Vector3(2, 5, 0);
+		player.doubleJump = false;
+		Host.Command("press Pad_Down");
+		Host.Wait(0.02f);
+		Assert.Equal(-1400f, body.velocity.y);
+	}
+
+	[Fact]
+	public void TheCameraFollowsAheadAndASignShowsItsHint()
+	{
+		Stage();
+		Transform cam = Host.Find("Main Camera").transform;
+		WalkTo(11);
+		Host.Wait(2);
+		Assert.Equal(timmy.transform.position + new Vector3(3, 1, -10), cam.position);
+		Assert.True(Play.Shown("SignBubble"));
+		Assert.Equal("Jump over the goblins, or stomp on them!", Host.Find("Txt_Sign").GetComponent<GUIText>().text);
+		WalkTo(9);
+		Assert.False(Play.Shown("SignBubble"));
+		Host.Wait(2);
+		Assert.Equal(timmy.transform.position + new Vector3(-3, 1, -10), cam.position);
+	}
+
+	[Fact]
+	public void CoinsCountOnceAndTheChestReleasesItsCoins()
+	{
+		Stage();
+		Assert.Equal("0 / 4", Host.Find("Txt_Coins").GetComponent<GUIText>().text);
+		WalkTo(3.2f);
+		Host.Wait(0.1f);
+		Assert.Equal(1, CoinCount.actualCoins);
+		Host.Wait(0.5f);
+		Assert.Null(GameObject.Find("Coin1"));
+		WalkTo(8);
+		Assert.True(Play.Shown("ChestCoin1"));
+		Assert.False(Host.Find("ChestTop").GetComponent<Rigidbody2D>().isKinematic);
+		Host.Wait(1);
+		Assert.Equal("4 / 4", Host.Find("Txt_Coins").GetComponent<GUIText>().text);
+	}
+
+	[Fact]
+	public void TouchingAnEnemyCostsALifeAndTheLastCheckpointBringsThePlayerBack()
+	{
+		Stage();
+		WalkTo(15.5f);
+		Assert.True(Play.Shown("Flag1"));
+		WalkTo(20.3f);
+		Assert.Equal(2, LifeCount.lifesLeft);
+		Assert.NotNull(GameObject.Find("TimmyCorpse(Clone)"));
+		Assert.False(timmy.GetComponent<SpriteRenderer>().enabled);
+		Host.Wait(1.5f);
+		Assert.Equal(new Vector3(15, 0.5f, 0), timmy.transform.position);
+		Assert.Equal("x2", Host.Find("Txt_Lives").GetComponent<GUIText>().text);
+		Assert.Equal("1", Host.Find("Txt_Deaths").GetComponent<GUIText>().text);
+		Host.Wait(1);
+		Assert.True(TK_Controlls.canGetHit);
+	}
+
+	[Fact]
+	public void AStompKillsAWalkerAndWaterMakesThePlayerSwim()
+	{
+		Stage();
+		timmy.transform.position = new Vector3(27, 0.5f, 0);
+		WalkTo(29);
+		Assert.True(player.swimming);
+		Assert.Equal(0.2f, body.gravityScale);
+		Host.Command("press Space");
+		Host.Wait(0.1f);
+		Assert.Equal(4f, body.velocity.y);
+		Host.Command("release Space");
+		WalkTo(35.2f);
+		Assert.False(player.swimming);
+		Host.Wait(1);
+		Assert.Null(GameObject.Find("LowWalker"));
+		Assert.Equal(3, LifeCount.lifesLeft);
+	}
+
+	[Fact]
+	public void FireHazardsShootAtThePlayerInRange()
+	{
+		Stage();
+		timmy.transform.position = new Vector3(38, 0.5f, 0);
+		Host.Wait(0.5f);
+		Assert.NotNull(GameObject.Find("FireBallLeft(Clone)"));
+		WaitForLives(2);
+
+		timmy.transform.position = new Vector3(69, 0.5f, 0);
+		TK_Controlls.canGetHit = true;
+		Host.Wait(2.2f);
+		Assert.NotNull(GameObject.Find("GunFire(Clone)"));
+		Assert.NotNull(GameObject.Find("DispenserFire(Clone)"));
+	}
+
+	static void WaitForLives(int lives)
+	{
+		for (int i = 0; i < 100 && LifeCount.lifesLeft > lives; i++) Host.Wait(0.1f);
+		Assert.Equal(lives, LifeCount.lifesLeft);
+	}
+
+	[Fact]
+	public void BlocksPlatformsAndKillBoxesDoWhatTheyAreMadeFor()
+	{
+		Stage();
+		timmy.transform.position = new Vector3(47.5f, 0.5f, 0);
+		Host.Wait(0.6f);
+		Assert.True(Host.Find("Stompy").GetComponent<StompyScript>().triggered);
+		Assert.False(Host.Find("Stompy").GetComponent<Rigidbody2D>().isKinematic);
+
+		timmy.transform.position = new Vector3(54.5f, 0.5f, 0);
+		Host.Wait(0.1f);
+		Animator block = Host.Find("FallBlock").GetComponent<Animator>();
+		Assert.True(block.GetBool("Rattle"));
+		Host.Wait(0.5f);
+		Assert.False(Host.Find("FallBlock").GetComponent<Rigidbody2D>().isKinematic);
+		Host.Wait(2);
+		Assert.Contains("Spawn", block.played);
+
+		timmy.transform.position = new Vector3(58, 0.5f, 0);
+		Host.Wait(1.5f);
+		Assert.True(Host.Find("Platform").transform.position.y > 0.5f);
+
+		timmy.transform.position = new Vector3(76, 0.5f, 0);
+		Host.Wait(0.05f);
+		Assert.Equal(700f, body.velocity.y);
+
+		GameObject rock = new GameObject("Rock");
+		rock.AddComponent<BoxCollider2D>();
+		rock.AddComponent<Rigidbody2D>();
+		rock.transform.position = new Vector3(55, -3, 0);
+		Host.Wait(0.1f);
+		Assert.Null(GameObject.Find("Rock"));
+	}
+}
