@@ -266,9 +266,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		/// <summary>The clips played at a point, most recent last.</summary>
-		public static readonly List<AudioClip> playedAtPoint = new List<AudioClip>();
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { playedAtPoint.Add(clip); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 
 	public class Texture : Object { }
@@ -328,8 +326,6 @@ namespace UnityEngine
 
 		internal virtual float Speed(string state) { return 1; }
 		internal virtual bool Holds(string boolName) { return false; }
-
-		public bool IsPlaying(string state) { return playing.Any(p => p.name == state); }
 
 		internal override void EngineUpdate(float dt)
 		{
@@ -430,7 +426,6 @@ namespace UnityEngine
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 		public Vector3 velocity { get { return currentVelocity; } set { currentVelocity = value; } }
 		public Vector3 desiredVelocity { get { return hasPath && !stopped ? (Flat(target) - Flat(transform.position)).normalized * speed : Vector3.zero; } }
-		public bool hasPathToFollow { get { return hasPath; } }
 
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 
@@ -438,7 +433,6 @@ namespace UnityEngine
 		public void Resume() { stopped = false; }
 		/// <summary>Drops the path, and with it a pause on that path.</summary>
 		public void ResetPath() { hasPath = false; stopped = false; currentVelocity = Vector3.zero; }
-		public bool SetDestination(Vector3 target) { destination = target; return true; }
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
 		{
 			path.corners = new[] { transform.position, targetPosition };

@@ -227,7 +227,6 @@ namespace UnityEngine
 			invokes.Add(new Invocation { target = mb, method = method, at = Time.time + time, repeat = repeat });
 		}
 		internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && i.method == method); }
 
 		static void RunInvokes()
 		{

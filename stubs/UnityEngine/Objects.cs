@@ -254,12 +254,9 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : parentT.rotation.inverse * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return rotation.inverse * direction; }
 		public void LookAt(Vector3 worldPosition) { Vector3 d = worldPosition - position; if (d.magnitude > 1e-6f) rotation = Quaternion.LookRotation(d); }
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void Translate(Vector3 v) { position = position + v; }
 
 		/// <summary>A child by name, or by a path of names joined with '/'.</summary>
 		public Transform FindChild(string name)
@@ -272,7 +269,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string name) { return FindChild(name); }
 
 		/// <summary>This transform and its descendants, depth first; inactive ones only when asked.</summary>
 		internal IEnumerable<Transform> Walk(bool includeInactive)
@@ -317,7 +313,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -327,7 +322,6 @@ namespace UnityEngine
 			return routine == null ? null : EngineLoop.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -81,12 +81,9 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { int f; return downAt.TryGetValue(buttonName, out f) && f == Time.frameCount; }
 		public static bool GetButtonUp(string buttonName) { int f; return upAt.TryGetValue(buttonName, out f) && f == Time.frameCount; }
-		public static bool GetKey(KeyCode key) { return GetButton(key.ToString()); }
 		public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
 		public static bool GetKeyUp(KeyCode key) { return GetButtonUp(key.ToString()); }
 		public static bool GetMouseButton(int button) { return GetButton("mouse" + button); }
-		public static bool GetMouseButtonDown(int button) { return GetButtonDown("mouse" + button); }
-		public static bool GetMouseButtonUp(int button) { return GetButtonUp("mouse" + button); }
 	}
 
 	/// <summary>A real store of the saved ints; kept in a file when filePath is set.</summary>
@@ -115,14 +112,11 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			if (filePath != null) File.WriteAllLines(filePath, Values.Select(p => p.Key + "=" + p.Value));
 		}
-		/// <summary>Forgets what is in memory, so the next read loads the file again.</summary>
-		public static void Reload() { values = null; }
 	}
 
 	public static class Caching
@@ -173,13 +167,7 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static int depth;
-		/// <summary>What was drawn in the last OnGUI calls: the textures and their colours.</summary>
-		public static readonly List<KeyValuePair<Texture, Color>> drawn = new List<KeyValuePair<Texture, Color>>();
-		public static void DrawTexture(Rect position, Texture image)
-		{
-			drawn.Add(new KeyValuePair<Texture, Color>(image, color));
-			if (drawn.Count > 16) drawn.RemoveAt(0);
-		}
+		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
