@@ -155,7 +155,7 @@ public static class Host
 		foreach (GameObject go in EngineLoop.Live())
 		{
 			if (!go.activeInHierarchy) continue;
-			if (go.name.StartsWith("Window")) windows.Add(go.name);
+			if (go.name.StartsWith("Window") || go.name.StartsWith("Screen_")) windows.Add(go.name);
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.text != "" && label.alpha > 0) sb.AppendLine("  " + go.name + ": " + label.text);
 			UIBasicSprite sprite = go.GetComponent<UIBasicSprite>();
