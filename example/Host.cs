@@ -51,9 +51,7 @@ public static class Host
 		GUITexture texture = go.GetComponent<GUITexture>();
 		if (texture != null)
 		{
-			Rect r = texture.pixelInset;
-			Vector3 p = go.transform.position;
-			Input.mousePosition = new Vector3(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2, 0);
+			Input.mousePosition = Center(texture);
 			Press("Fire1");
 			Release("Fire1");
 			// A frame more, for whatever reads the button's press after it.
@@ -73,6 +71,14 @@ public static class Host
 		UICamera.Notify(go, "OnPress", false);
 		UICamera.Notify(go, "OnClick", null);
 		EngineLoop.Step(Time.fixedDeltaTime);
+	}
+
+	/// <summary>The middle of an old-GUI texture on the screen.</summary>
+	static Vector3 Center(GUITexture texture)
+	{
+		Rect r = texture.pixelInset;
+		Vector3 p = texture.transform.position;
+		return new Vector3(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2, 0);
 	}
 
 	static readonly string[] WorldLayers = { "Ground", "Units", "Traps", "Nodes", "DirectionalArrows" };
@@ -114,10 +120,7 @@ public static class Host
 		GameObject pad = GameObject.Find(button);
 		if (pad != null && pad.GetComponent<GUITexture>() != null)
 		{
-			Rect r = pad.GetComponent<GUITexture>().pixelInset;
-			Vector3 p = pad.transform.position;
-			Touch touch = new Touch { position = new Vector2(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2), phase = TouchPhase.Stationary };
-			fingers[button] = touch;
+			fingers[button] = new Touch { position = Center(pad.GetComponent<GUITexture>()), phase = TouchPhase.Stationary };
 			Input.touches = fingers.Values.ToArray();
 		}
 		else Input.Press(button);
