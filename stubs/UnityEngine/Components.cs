@@ -265,7 +265,6 @@ namespace UnityEngine
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 
