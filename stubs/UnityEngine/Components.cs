@@ -25,17 +25,21 @@ namespace UnityEngine
 		internal bool Overlaps(Collider other)
 		{
 			SphereCollider a = this as SphereCollider, b = other as SphereCollider;
-			if (a != null && b != null) return Vector3.Distance(a.WorldCenter, b.WorldCenter) <= a.WorldRadius + b.WorldRadius;
-			if (a != null || b != null)
-			{
-				SphereCollider s = a ?? b;
-				Bounds box = (a != null ? other : this).bounds;
-				Vector3 c = s.WorldCenter, min = box.min, max = box.max;
-				Vector3 p = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z));
-				return Vector3.Distance(p, c) <= s.WorldRadius;
-			}
+			if (a != null) return other.OverlapsSphere(a.WorldCenter, a.WorldRadius);
+			if (b != null) return OverlapsSphere(b.WorldCenter, b.WorldRadius);
 			Bounds x = bounds, y = other.bounds;
 			return x.min.x <= y.max.x && y.min.x <= x.max.x && x.min.y <= y.max.y && y.min.y <= x.max.y && x.min.z <= y.max.z && y.min.z <= x.max.z;
+		}
+
+		/// <summary>Whether this shape meets a sphere: its nearest point to the centre is within the radius.</summary>
+		internal bool OverlapsSphere(Vector3 c, float radius)
+		{
+			SphereCollider s = this as SphereCollider;
+			if (s != null) return Vector3.Distance(s.WorldCenter, c) <= s.WorldRadius + radius;
+			Bounds box = bounds;
+			Vector3 min = box.min, max = box.max;
+			Vector3 p = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z));
+			return Vector3.Distance(p, c) <= radius;
 		}
 	}
 
@@ -173,13 +177,7 @@ namespace UnityEngine
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
 		{
-			GameObject probe = new GameObject("OverlapSphere");
-			SphereCollider s = probe.AddComponent<SphereCollider>();
-			s.radius = radius;
-			probe.transform.position = position;
-			Collider[] found = Colliders(layerMask).Where(c => c != s && c.Overlaps(s)).ToArray();
-			EngineLoop.DestroyNow(probe);
-			return found;
+			return Colliders(layerMask).Where(c => c.OverlapsSphere(position, radius)).ToArray();
 		}
 	}
 

@@ -362,16 +362,15 @@ namespace UnityEngine
 			}
 			HashSet<Tuple<Object, Object>> now = new HashSet<Tuple<Object, Object>>();
 			List<Action> messages = new List<Action>();
+			// Whether each collider has a body is looked up once a step, not once a pair.
+			bool[] body3 = c3.Select(c => c.gameObject.GetComponentInParent<Rigidbody>() != null).ToArray();
+			bool[] body2 = c2.Select(c => c.gameObject.GetComponentInParent<Rigidbody2D>() != null).ToArray();
 			for (int i = 0; i < c3.Count; i++)
 				for (int j = i + 1; j < c3.Count; j++)
-					Pair(c3[i], c3[j], c3[i].isTrigger, c3[j].isTrigger, c3[i].Overlaps(c3[j]),
-						c3[i].gameObject.GetComponentInParent<Rigidbody>() != null || c3[j].gameObject.GetComponentInParent<Rigidbody>() != null,
-						false, now, messages);
+					Pair(c3[i], c3[j], c3[i].isTrigger, c3[j].isTrigger, c3[i].Overlaps(c3[j]), body3[i] || body3[j], false, now, messages);
 			for (int i = 0; i < c2.Count; i++)
 				for (int j = i + 1; j < c2.Count; j++)
-					Pair(c2[i], c2[j], c2[i].isTrigger, c2[j].isTrigger, c2[i].Overlaps(c2[j]),
-						c2[i].gameObject.GetComponentInParent<Rigidbody2D>() != null || c2[j].gameObject.GetComponentInParent<Rigidbody2D>() != null,
-						true, now, messages);
+					Pair(c2[i], c2[j], c2[i].isTrigger, c2[j].isTrigger, c2[i].Overlaps(c2[j]), body2[i] || body2[j], true, now, messages);
 			foreach (Tuple<Object, Object> gone in touching)
 			{
 				if (now.Contains(gone)) continue;
