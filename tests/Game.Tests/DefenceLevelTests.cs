@@ -26,17 +26,11 @@ public class DefenceLevelTests
 		return Host.All<Enemy>().Where(e => !e.dead).ToArray();
 	}
 
-	static void WaitFor(System.Func<bool> condition, float seconds = 30)
-	{
-		for (float t = 0; t < seconds && !condition(); t += 0.1f) Host.Wait(0.1f);
-		Assert.True(condition(), Host.Show());
-	}
-
 	/// <summary>The hero walks far off the enemies' path, so only traps meet them.</summary>
 	static void HeroAside()
 	{
 		Host.Command("tap ground 0 -25");
-		WaitFor(() => game.player.transform.position.z < -24);
+		Play.WaitFor(() => game.player.transform.position.z < -24);
 	}
 
 	static T Place<T>(string slotButton, string node) where T : TrapBehaviour
@@ -87,7 +81,7 @@ public class DefenceLevelTests
 		Assert.Equal(new Vector3(-6, 0, 4), game.player.transform.position);
 
 		Host.Command("tap Btn_ReleaseWave");
-		WaitFor(() => Enemies().Length > 0 && Vector3.Distance(Enemies()[0].transform.position, game.player.transform.position) < 3);
+		Play.WaitFor(() => Enemies().Length > 0 && Vector3.Distance(Enemies()[0].transform.position, game.player.transform.position) < 3);
 		Enemy goblin = Enemies()[0];
 		game.player.transform.LookAt(goblin.transform.position);
 		float before = goblin.HealthPercent;
@@ -101,7 +95,7 @@ public class DefenceLevelTests
 		Host.Command("tap Btn_UseSkill2");
 		Assert.Equal(mana - 40, health.ManaPoints, 0);
 		Assert.True(Host.Find("Fill_CdSkill2").GetComponent<UISprite>().fillAmount > 0.9f);
-		WaitFor(() => goblin.dead, 6);
+		Play.WaitFor(() => goblin.dead, 6);
 
 		// The charge aims on the first press and goes on the release of a tap.
 		Host.Wait(5);
@@ -140,18 +134,18 @@ public class DefenceLevelTests
 		Assert.False(Play.Shown("Btn_ReleaseWave"));
 		Host.Wait(0.1f);
 		Assert.Equal(1f, Host.Find("Lbl_NextWave").GetComponent<UILabel>().alpha);
-		WaitFor(() => Enemies().Length == 1);
+		Play.WaitFor(() => Enemies().Length == 1);
 		Assert.True(Vector3.Distance(new Vector3(-25, 0, 4), Enemies()[0].transform.position) < 1);
-		WaitFor(() => Play.Shown("Lbl_WaveCon"));
+		Play.WaitFor(() => Play.Shown("Lbl_WaveCon"));
 		Assert.Equal("Wave 1 / 3", Play.Text("Lbl_WaveCon"));
 		// It walks to the goal and costs a defense point; the wave's bonus follows.
-		WaitFor(() => waves.currentDefensePoints == 9);
-		WaitFor(() => Play.Shown("Btn_ReleaseWave"));
+		Play.WaitFor(() => waves.currentDefensePoints == 9);
+		Play.WaitFor(() => Play.Shown("Btn_ReleaseWave"));
 		Assert.Equal(220, game.goldAmount);
 
 		Host.Command("tap Btn_ReleaseWave");
-		WaitFor(() => waves.SubWaveCurrentNum == 3);
-		WaitFor(() => Play.Shown("Window_Victory"), 60);
+		Play.WaitFor(() => waves.SubWaveCurrentNum == 3);
+		Play.WaitFor(() => Play.Shown("Window_Victory"), 60);
 		Assert.Equal(260, game.goldAmount);
 		Assert.Equal(4, waves.currentDefensePoints);
 	}
@@ -161,7 +155,7 @@ public class DefenceLevelTests
 	{
 		if (!waves.WaveStarted) Host.Command("tap Btn_ReleaseWave");
 		Enemy found = null;
-		WaitFor(() => (found = Enemies().FirstOrDefault(e => Vector3.Distance(e.transform.position, point) <= distance)) != null, seconds);
+		Play.WaitFor(() => (found = Enemies().FirstOrDefault(e => Vector3.Distance(e.transform.position, point) <= distance)) != null, seconds);
 		return found;
 	}
 
@@ -193,8 +187,8 @@ public class DefenceLevelTests
 		game.goldAmount = 50;
 		SpikedTrapBehaviour spiked = Place<SpikedTrapBehaviour>("Btn_Trap1", "Node2");
 		EnemyNear(spiked.transform.position, 1);
-		WaitFor(() => spiked.Used);
-		WaitFor(() => !waves.WaveStarted, 60);
+		Play.WaitFor(() => spiked.Used);
+		Play.WaitFor(() => !waves.WaveStarted, 60);
 		int gold = game.goldAmount;
 		Host.Command("tap Btn_SellTrap");
 		Host.Command("tap Trap_Spiked(Clone)");
@@ -217,7 +211,7 @@ public class DefenceLevelTests
 		Assert.Equal(1.5f, goblin.MoveSpeed, 2);
 		EnemyNear(new Vector3(3, 0, 1.8f), 0.5f);
 		Assert.Equal(3f, goblin.MoveSpeed, 2);
-		WaitFor(() => gate.Used);
+		Play.WaitFor(() => gate.Used);
 		Host.Wait(0.5f);
 		Assert.True(goblin.transform.position.x < -20);
 	}
@@ -253,9 +247,9 @@ public class DefenceLevelTests
 		Host.Command("tap Btn_Trap3");
 		Host.Command("tap WallNode1");
 		Enemy goblin = EnemyNear(new Vector3(-10, 0, 2), 1f);
-		WaitFor(() => goblin.HealthPercent < 1, 3);
+		Play.WaitFor(() => goblin.HealthPercent < 1, 3);
 		// The saw (50) kills the goblin alone; the darts from the wall hit it as well.
-		WaitFor(() => goblin.dead, 5);
+		Play.WaitFor(() => goblin.dead, 5);
 		Assert.True(Host.Find("SawSparks").GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(Host.All<DartsTrapBehaviour>().Single().Used);
 	}
@@ -270,7 +264,7 @@ public class DefenceLevelTests
 		Host.Command("tap ground -12 2");
 		// The ball meets the goblin on its way to the west wall and kills it there.
 		Host.Command("tap Btn_ReleaseWave");
-		WaitFor(() => !waves.WaveStarted, 20);
+		Play.WaitFor(() => !waves.WaveStarted, 20);
 		Assert.Equal(1000 - 90 + 10 + 20, game.goldAmount);
 		Assert.True(Host.Find("CannonSmoke").GetComponent<ParticleSystem>().isPlaying);
 
@@ -314,18 +308,18 @@ public class DefenceLevelTests
 		Host.Command("tap ground -7 -2.5");
 		LightPortalTrapBehaviour portal = Place<LightPortalTrapBehaviour>("Btn_Trap2", "BigNode2");
 		Host.Command("tap Btn_ReleaseWave");
-		WaitFor(() => !waves.WaveStarted, 60);
+		Play.WaitFor(() => !waves.WaveStarted, 60);
 		Host.Command("tap Btn_ReleaseWave");
 		Enemy goblin = null;
-		WaitFor(() => (goblin = Enemies().FirstOrDefault(e => Vector3.Distance(e.transform.position, new Vector3(-5, 0, -2.4f)) < 2f)) != null, 30);
-		WaitFor(() => Host.Find("ExhaustAir").GetComponent<ParticleSystem>().isPlaying, 2);
+		Play.WaitFor(() => (goblin = Enemies().FirstOrDefault(e => Vector3.Distance(e.transform.position, new Vector3(-5, 0, -2.4f)) < 2f)) != null, 30);
+		Play.WaitFor(() => Host.Find("ExhaustAir").GetComponent<ParticleSystem>().isPlaying, 2);
 		Assert.Contains("Knocked", goblin.GetComponent<Animator>().played);
 
 		// An enemy that comes over the portal in the air is taken for the bounty.
 		Enemy flyer = EnemyNear(portal.transform.position - new Vector3(3, 0, 0), 1.5f);
 		int gold = game.goldAmount;
 		flyer.OnThrowEvent(1, Vector3.up);
-		WaitFor(() => flyer.dead, 3);
+		Play.WaitFor(() => flyer.dead, 3);
 		Assert.True(flyer.dead);
 		Assert.Equal(gold + 15 + 10, game.goldAmount);
 	}
@@ -347,11 +341,11 @@ public class DefenceLevelTests
 
 		CharacterHealth hero = game.player.GetComponent<CharacterHealth>();
 		Enemy goblin = EnemyNear(game.player.transform.position, 2.5f);
-		WaitFor(() => hero.HealthPoints < 200, 5);
+		Play.WaitFor(() => hero.HealthPoints < 200, 5);
 		Assert.Contains("Attack", goblin.GetComponent<Animator>().played);
 
 		goblin.ReceiveDamage(100);
-		WaitFor(() => !waves.WaveStarted, 10);
+		Play.WaitFor(() => !waves.WaveStarted, 10);
 		Assert.False(door.GetBool("opening"));
 	}
 
@@ -388,7 +382,7 @@ public class DefenceLevelTests
 		int gold = game.goldAmount;
 		goblin.ReceiveDamage(100);
 		Assert.Equal(gold + 10, game.goldAmount);
-		WaitFor(() => !waves.WaveStarted, 10);
+		Play.WaitFor(() => !waves.WaveStarted, 10);
 		Host.Wait(3.5f);
 		Host.Command("tap Btn_ReleaseWave");
 		Enemy second = EnemyNear(new Vector3(-20, 0, 3.5f), 2f);
@@ -410,7 +404,7 @@ public class DefenceLevelTests
 		HeroAside();
 		waves.currentDefensePoints = 1;
 		Host.Command("tap Btn_ReleaseWave");
-		WaitFor(() => Play.Shown("Window_Defeat"), 30);
+		Play.WaitFor(() => Play.Shown("Window_Defeat"), 30);
 		Assert.True(GameController.isPaused);
 		Assert.Equal("1", Play.Text("Lbl_DefeatWaves"));
 		Assert.Equal("0", Play.Text("Lbl_DefeatRecord"));

@@ -348,19 +348,14 @@ public class PlatformerStageTests
 		timmy.transform.position = new Vector3(38, 0.5f, 0);
 		Host.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("FireBallLeft(Clone)"));
-		WaitForLives(2);
+		Play.WaitFor(() => LifeCount.lifesLeft <= 2, 10);
+		Assert.Equal(2, LifeCount.lifesLeft);
 
 		timmy.transform.position = new Vector3(69, 0.5f, 0);
 		TK_Controlls.canGetHit = true;
 		Host.Wait(2.2f);
 		Assert.NotNull(GameObject.Find("GunFire(Clone)"));
 		Assert.NotNull(GameObject.Find("DispenserFire(Clone)"));
-	}
-
-	static void WaitForLives(int lives)
-	{
-		for (int i = 0; i < 100 && LifeCount.lifesLeft > lives; i++) Host.Wait(0.1f);
-		Assert.Equal(lives, LifeCount.lifesLeft);
 	}
 
 	[Fact]

@@ -32,4 +32,11 @@ public static class Play
 	{
 		return GameObject.Find(name) != null;
 	}
+
+	/// <summary>Lets the game run until the condition holds, at most that many seconds.</summary>
+	public static void WaitFor(System.Func<bool> condition, float seconds = 30)
+	{
+		for (float t = 0; t < seconds && !condition(); t += 0.1f) Host.Wait(0.1f);
+		Assert.True(condition(), Host.Show());
+	}
 }

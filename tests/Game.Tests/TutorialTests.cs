@@ -60,7 +60,7 @@ public class TutorialTests
 		Host.Command("tap Btn_Action");
 		Assert.False(Play.Shown("Window_Tip8"));
 
-		for (int i = 0; i < 400 && !Play.Shown("Btn_ReleaseWave"); i++) Host.Wait(0.1f);
+		Play.WaitFor(() => Play.Shown("Btn_ReleaseWave"), 40);
 		Assert.False(Play.Shown("Btn_UseSkill1"));
 		Host.Command("tap Btn_ReleaseWave");
 		Assert.True(Play.Shown("Btn_UseSkill1"));
