@@ -501,9 +501,10 @@ public static class DefenceScenes
 		hero.AddComponent<NavMeshAgent>();
 		hero.AddComponent<MovAgent>();
 		Animator anim = hero.AddComponent<Animator>();
-		// The swing hits at 0.3 s and ends at 0.5 s; the charge starts and ends by its events.
+		// The swing hits at 0.3 s and ends at 0.5 s; the charge starts and ends by its events and,
+		// once entered, plays to its end though its start event clears IsCharge.
 		anim.AddClip("Attack", new AnimationClip(0.6f, new AnimationEvent(0.3f, "OnAnimationTrigger", 1), new AnimationEvent(0.5f, "OnAnimationTrigger", 2)));
-		anim.AddClip("IsCharge", new AnimationClip(1f, new AnimationEvent(0.1f, "OnAnimationTrigger", 3), new AnimationEvent(0.8f, "OnAnimationTrigger", 4)));
+		anim.AddClip("IsCharge", new AnimationClip(1f, new AnimationEvent(0.1f, "OnAnimationTrigger", 3), new AnimationEvent(0.8f, "OnAnimationTrigger", 4)) { hasExitTime = true });
 		anim.AddClip("IsFrenzy", new AnimationClip(1f, new AnimationEvent(0.1f, "OnAnimationTrigger", 5), new AnimationEvent(0.1f, "OnFrenzyStart")));
 		anim.AddClip("Knocked", new AnimationClip(1f, new AnimationEvent(0.1f, "OnKnockedEnter")));
 		hero.AddComponent<AnimationTrigger>();
@@ -611,6 +612,8 @@ public static class DefenceScenes
 		GameObject area = Make.Obj("TriggerArea", trap.transform);
 		Make.Box(area, new Vector3(2, 2, 2), true);
 		area.AddComponent<TriggerArea>();
+		// TrapBehaviour stretches the area along its x axis: a trap that turns has it face forward.
+		if (rotates) area.transform.localRotation = Quaternion.Euler(new Vector3(0, -90, 0));
 		AudioPlayer audio = Make.Player(Make.Obj("TrapAudio", trap.transform), 2);
 
 		if (typeof(T) == typeof(BuzzsawTrapBehaviour))
@@ -786,8 +789,9 @@ public static class DefenceScenes
 		string[] steps =
 		{
 			null, "Welcome, defender! Goblins come through the door.", "They run to this gate; each one that passes costs defense points.",
-			"This is your hero: health, mana and level.", "Tap the ground to walk there.", "Pick a trap from the dock and place it on a free spot.",
-			"Traps cost gold; killing enemies earns more.", "Release the wave when you are ready.", "Tap the action button to attack!"
+			"This is your hero: health, mana and level.", "Get ready before the goblins come: traps stop them on their way.",
+			"Pick a trap from the dock and place it on a free spot.", "Traps cost gold; killing enemies earns more.",
+			"Tap the ground to walk there, and release the wave when you are ready.", "Tap the action button to attack!"
 		};
 		tutorial.tooltipL1 = new GameObject[steps.Length];
 		for (int i = 1; i < steps.Length; i++)

@@ -74,6 +74,14 @@ public class Buzzsaw : MonoBehaviour
         OnHitEnemy(enemy);
     }
 
+    /// <summary>
+    /// An enemy already touching the projectile when it sets off is hit as well.
+    /// </summary>
+    void OnTriggerStay(Collider other)
+    {
+        OnTriggerEnter(other);
+    }
+
     protected virtual void OnHitEnemy(Enemy enemy)
     {
         enemy.ReceiveDamage(damage, 0, transform.position, false);

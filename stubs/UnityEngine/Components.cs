@@ -296,6 +296,8 @@ namespace UnityEngine
 	{
 		public float length;
 		public AnimationEvent[] events;
+		/// <summary>Once entered, the state plays to its end even when its bool turns false, as a transition with exit time does.</summary>
+		public bool hasExitTime;
 		public AnimationClip(float length, params AnimationEvent[] events) { this.length = length; this.events = events; }
 	}
 
@@ -354,7 +356,7 @@ namespace UnityEngine
 			bool was = GetBool(name);
 			parameters[name] = value;
 			if (value && !was) Begin(name, name);
-			if (!value) playing.RemoveAll(p => p.holdBool == name);
+			if (!value) playing.RemoveAll(p => p.holdBool == name && !p.clip.hasExitTime);
 		}
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }

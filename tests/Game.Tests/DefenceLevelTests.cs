@@ -106,6 +106,13 @@ public class DefenceLevelTests
 		Assert.Equal(mana - 30, health.ManaPoints, 0);
 		Host.Wait(0.1f);
 		Assert.True(Host.Find("Fill_CdSkill1").GetComponent<UISprite>().fillAmount > 0.9f);
+		// The charge plays to its end, and then the hero swings again.
+		Host.Wait(1);
+		Animator anim = game.player.GetComponent<Animator>();
+		anim.played.Clear();
+		Host.Command("press Attack");
+		Host.Command("release Attack");
+		Assert.Contains("Attack", anim.played);
 	}
 
 	[Fact]
@@ -241,15 +248,15 @@ public class DefenceLevelTests
 		Level(2, 1000, 4, 5, 3, 12);
 		HeroAside();
 		Host.Command("tap Btn_Trap1");
-		Host.Command("tap Node1");
-		// Turned to face the enemies: the saw flies to the west wall.
-		Host.Command("tap ground -12 2");
+		Host.Command("tap Node3");
+		// Turned to face the coming enemies: the saw flies to the west wall.
+		Host.Command("tap ground -2 2");
 		Host.Command("tap Btn_Trap3");
 		Host.Command("tap WallNode1");
-		Enemy goblin = EnemyNear(new Vector3(-10, 0, 2), 1f);
-		Play.WaitFor(() => goblin.HealthPercent < 1, 3);
-		// The saw (50) kills the goblin alone; the darts from the wall hit it as well.
-		Play.WaitFor(() => goblin.dead, 5);
+		// The darts from the wall and the saw meet the goblin in front of the saw and kill it.
+		Enemy goblin = EnemyNear(new Vector3(-25, 0, 4), 1f);
+		Play.WaitFor(() => goblin.dead, 15);
+		Assert.True(goblin.transform.position.x < -1);
 		Assert.True(Host.Find("SawSparks").GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(Host.All<DartsTrapBehaviour>().Single().Used);
 	}
@@ -261,15 +268,22 @@ public class DefenceLevelTests
 		HeroAside();
 		Host.Command("tap Btn_Trap1");
 		Host.Command("tap Node1");
-		Host.Command("tap ground -12 2");
-		// The ball meets the goblin on its way to the west wall and kills it there.
-		Host.Command("tap Btn_ReleaseWave");
+		Host.Command("tap ground -7 2");
+		// Turned along the enemies' way, the cannon fires at the goblin that comes out in front of
+		// it; the ball, resting in the barrel against the goblin, hits it as it sets off.
+		Enemy first = EnemyNear(new Vector3(-25, 0, 4), 1);
+		Play.WaitFor(() => first.dead, 15);
+		Assert.True(first.transform.position.x > -10);
 		Play.WaitFor(() => !waves.WaveStarted, 20);
 		Assert.Equal(1000 - 90 + 10 + 20, game.goldAmount);
 		Assert.True(Host.Find("CannonSmoke").GetComponent<ParticleSystem>().isPlaying);
+		Host.Command("tap Btn_SellTrap");
+		Host.Command("tap Trap_Cannon(Clone)");
 
 		Place<SpringTrapBehaviour>("Btn_Trap2", "Node3");
-		Place<TurbineTrapBehaviour>("Btn_Trap3", "Node5");
+		Host.Command("tap Btn_Trap3");
+		Host.Command("tap Node5");
+		Host.Command("tap ground 8 2");
 		Host.Command("tap Btn_ReleaseWave");
 		Enemy goblin = EnemyNear(new Vector3(0, 0, 2), 1f);
 		Host.Wait(1);
@@ -321,7 +335,8 @@ public class DefenceLevelTests
 		flyer.OnThrowEvent(1, Vector3.up);
 		Play.WaitFor(() => flyer.dead, 3);
 		Assert.True(flyer.dead);
-		Assert.Equal(gold + 15 + 10, game.goldAmount);
+		// With the exhaust acting in front of it, the flyer is the wave's last enemy: its bonus (40) follows.
+		Assert.Equal(gold + 15 + 10 + 40, game.goldAmount);
 	}
 
 	[Fact]
