@@ -136,19 +136,6 @@ public static class Host
 
 	static readonly Dictionary<string, Touch> fingers = new Dictionary<string, Touch>();
 
-	/// <summary>What an NGUI button bound in a scene sends to its target.</summary>
-	public static void Send(GameObject go, string method, string arg = null)
-	{
-		if (arg == null) go.SendMessage(method);
-		else
-		{
-			int i;
-			if (int.TryParse(arg, out i)) go.SendMessage(method, i);
-			else go.SendMessage(method, arg);
-		}
-		EngineLoop.Step(Time.fixedDeltaTime);
-	}
-
 	/// <summary>What a player reads: the scene, the open windows, each label's text and each sprite.</summary>
 	public static string Show()
 	{
@@ -188,7 +175,6 @@ public static class Host
 				if (w.Length == 4 && w[1] == "ground") { TapWorld(new Vector3(F(w[2]), 0, F(w[3]))); return null; }
 				Tap(Find(w[1])); return null;
 			case "drag": Drag(Find(w[1]), Find(w[2])); return null;
-			case "send": Send(Find(w[1]), w[2], w.Length > 3 ? w[3] : null); return null;
 			case "press": Press(w[1]); return null;
 			case "release": Release(w[1]); return null;
 			case "wait": Wait(F(w[1])); return null;

@@ -52,8 +52,10 @@ public class MainMenu : MonoBehaviour {
 			gmObject.ShowMoreApps();
 				}
 
-		// Hides the main buttons while credits show.
+		// Hides the main buttons while credits show; the press is cleared by hand, since the hidden
+		// button no longer clears it.
 		if (but_credits.isPressed) {
+			but_credits.isPressed=false;
 			canCloseCreds=true;
 		buttons.SetActive(false);
 		creditsyo.SetActive(true);

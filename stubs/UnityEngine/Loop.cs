@@ -150,7 +150,7 @@ namespace UnityEngine
 		static void Run(MonoBehaviour mb, string name, object value, bool hasValue)
 		{
 			IEnumerator r = Call(mb, name, value, hasValue) as IEnumerator;
-			if (r != null) StartCoroutine(mb, r, name);
+			if (r != null) StartCoroutine(mb, r);
 		}
 
 		internal static void Send(GameObject go, string name, object value, bool hasValue)
@@ -226,7 +226,6 @@ namespace UnityEngine
 		{
 			invokes.Add(new Invocation { target = mb, method = method, at = Time.time + time, repeat = repeat });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
 
 		static void RunInvokes()
 		{
@@ -241,18 +240,13 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = name };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Advance(c);
 			return c;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine c in coroutines) if (c.owner == owner && (name == null || c.methodName == name)) c.done = true;
 		}
 
 		static void RunCoroutines()
@@ -399,13 +393,8 @@ namespace UnityEngine
 				string msg = (was ? "OnTriggerStay" : "OnTriggerEnter") + suffix;
 				messages.Add(() => { Send(a.gameObject, msg, b, true); Send(b.gameObject, msg, a, true); });
 			}
-			else if (body && !was)
-			{
-				if (is2D)
-					messages.Add(() => { Send(a.gameObject, "OnCollisionEnter2D", new Collision2D(b.gameObject), true); Send(b.gameObject, "OnCollisionEnter2D", new Collision2D(a.gameObject), true); });
-				else
-					messages.Add(() => { Send(a.gameObject, "OnCollisionEnter", b, true); Send(b.gameObject, "OnCollisionEnter", a, true); });
-			}
+			else if (body && !was && is2D)
+				messages.Add(() => { Send(a.gameObject, "OnCollisionEnter2D", new Collision2D(b.gameObject), true); Send(b.gameObject, "OnCollisionEnter2D", new Collision2D(a.gameObject), true); });
 		}
 	}
 }

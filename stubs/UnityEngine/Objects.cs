@@ -41,19 +41,6 @@ namespace UnityEngine
 			Object copy = Cloner.Clone(original, position, rotation);
 			return copy;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (GameObject go in EngineLoop.Live())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type == typeof(GameObject)) return go;
-				Component c = go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
 	}
 
 	public class GameObject : Object
@@ -149,10 +136,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { EngineLoop.Send(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { EngineLoop.Send(this, methodName, value, true); }
-		public void BroadcastMessage(string methodName, object value = null)
-		{
-			foreach (Transform t in transform.Walk(false).ToList()) EngineLoop.Send(t.gameObject, methodName, value, value != null);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -165,7 +148,6 @@ namespace UnityEngine
 			}
 			return EngineLoop.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return EngineLoop.Live().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineLoop.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
@@ -195,7 +177,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value = null) { go.BroadcastMessage(methodName, value); }
 
 		/// <summary>Per-frame work of the engine's own components (agents, animators); none by default.</summary>
 		internal virtual void EngineUpdate(float dt) { }
@@ -289,7 +270,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal bool done;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingOn;
@@ -310,17 +290,14 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			IEnumerator routine = EngineLoop.Call(this, methodName, value, value != null) as IEnumerator;
-			return routine == null ? null : EngineLoop.StartCoroutine(this, routine, methodName);
+			return routine == null ? null : EngineLoop.StartCoroutine(this, routine);
 		}
-		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -137,7 +137,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public float progress { get; private set; }
-		public bool isDone { get { return true; } }
 		public string text { get; private set; }
 
 		public WWW(string url)

@@ -83,6 +83,7 @@ public class PlatformerTests
 		Host.Command("tap But_CloseCredits");
 		Host.Wait(0.5f);
 		Assert.True(Play.Shown("But_Play"));
+		Assert.False(Play.Shown("Screen_Credits"));
 
 		Host.Command("tap But_MoreGames");
 		Assert.Equal(ADScript.moreGamesUrl, Application.openedURLs.Last());
