@@ -79,6 +79,8 @@ public class FireSpitterAI : MonoBehaviour {
 			poof.SetActive(true);
 			spriti.enabled=false;
 			walkSpeed=0;
+			// A dead spitter shoots no more.
+			canShoot=false;
 			
 			StartCoroutine(Dead());		
 		}

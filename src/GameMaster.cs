@@ -37,9 +37,16 @@ public class GameMaster : MonoBehaviour {
 
 	public GameObject interstitialContainer;
 
+	static GameMaster kept;
 	
 	void Awake () {
 	
+		// A GameMaster kept from an earlier scene stays the only one; the scene's own copy goes.
+		if (kept != null && kept != this) {
+			Destroy(gameObject);
+			return;
+		}
+		kept = this;
 		DontDestroyOnLoad(transform.gameObject);
 
 	}

@@ -31,9 +31,9 @@ public class StompyScript : MonoBehaviour {
 			transform.position = Vector3.MoveTowards(transform.position, originPos, 4.0f*Time.deltaTime);
 		}
 
-		// Exact float match works because MoveTowards lands on the target; it also re-arms the
-		// trap before the first drop.
-		if(transform.position.y == originPos.y){
+		// Exact float match works because MoveTowards lands on the target; only the way back up
+		// re-arms the trap, so it stays spent while it waits and drops.
+		if(movingUp && transform.position.y == originPos.y){
 			movingUp = false;
 			canTrigger = true;
 		}

@@ -138,7 +138,7 @@ public class TK_Controlls : MonoBehaviour {
 		}
 			
 		// Jumping is allowed on the ground or while the double jump is unspent. doJump lives from
-		// one FixedUpdate to the next, and Update sees it in between.
+		// the FixedUpdate that sets it to the next Update.
 		if (grounded || !doubleJump) {
 			
 
@@ -172,6 +172,11 @@ public class TK_Controlls : MonoBehaviour {
 			rigidbody2D.velocity = new Vector2 (0, jumpForce * 2 * -1);
 			
 		}
+
+		// Jump and stomp requests are used once, by the first Update after the physics step that
+		// made them.
+		doJump=false;
+		doStump = false;
 		#endregion
 	}
 
@@ -183,11 +188,6 @@ public class TK_Controlls : MonoBehaviour {
 		
 		grounded = Physics2D.OverlapCircle (groundCheck.position, groundRadius, whatIsGround);
 		anim.SetBool("Ground", grounded);
-		
-		// Jump and stomp requests last a single physics step.
-		doJump=false;
-		doStump = false;
-
 		
 		if (grounded) {
 	

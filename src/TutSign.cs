@@ -18,7 +18,7 @@ public class TutSign : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaving hides both, but a pending ContentPop can still show the contents after exit.
+	/// Leaving hides both; a pending ContentPop then leaves the contents hidden with the bubble.
 	/// </summary>
 	void OnTriggerExit2D(Collider2D other){
 		if(other.gameObject.tag == "Player"){
@@ -29,7 +29,9 @@ public class TutSign : MonoBehaviour {
 
 	IEnumerator ContentPop(){
 		yield return new WaitForSeconds(0.3f);
-		contents.SetActive(true);
+		if(bubble.activeSelf){
+			contents.SetActive(true);
+		}
 	}
 
 }

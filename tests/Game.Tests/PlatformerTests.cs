@@ -56,6 +56,11 @@ public class PlatformerTests
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Same(first, Host.Find("GameMaster").GetComponent<GameMaster>());
 		Assert.Single(EngineLoop.Live(), g => g.name == "GameMaster");
+		// A scene that brings its own GameMaster keeps the one already there.
+		new GameObject("GameMaster").AddComponent<GameMaster>();
+		Host.Wait(0.1f);
+		Assert.Single(EngineLoop.Live(), g => g.name == "GameMaster");
+		Assert.Same(first, Host.Find("GameMaster").GetComponent<GameMaster>());
 		Assert.Equal("MenuMusic", first.audio.clip.name);
 		Assert.True(first.audio.isPlaying);
 		Assert.Equal(0f, first.audio.volume);
@@ -253,6 +258,12 @@ public class PlatformerStageTests
 		Host.Command("press Space");
 		Host.Command("release Space");
 		Assert.Equal(700f, body.velocity.y);
+		// Two physics steps in one frame leave the jump to that frame's Update.
+		body.velocity = new Vector2(0, 0);
+		Host.Command("press Space");
+		EngineLoop.Step(Time.fixedDeltaTime * 2);
+		Assert.Equal(700f, body.velocity.y);
+		Host.Command("release Space");
 
 		// Off the ground: one more jump, then no more, and a stomp from the down pad.
 		timmy.transform.position = new Vector3(2, 5, 0);
@@ -367,6 +378,7 @@ public class PlatformerStageTests
 		Host.Wait(0.6f);
 		Assert.True(Host.Find("Stompy").GetComponent<StompyScript>().triggered);
 		Assert.False(Host.Find("Stompy").GetComponent<Rigidbody2D>().isKinematic);
+		Assert.False(Host.Find("Stompy").GetComponent<StompyScript>().canTrigger);
 
 		timmy.transform.position = new Vector3(54.5f, 0.5f, 0);
 		Host.Wait(0.1f);
