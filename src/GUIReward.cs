@@ -129,12 +129,12 @@ public class GUIReward : MonoBehaviour
 			xpPoints = (starsEarned - pastStars) *  game.xpPerStar;
 			PlayerPrefs.SetInt(PrefsKeys.StarsOnLevel(waveHandler.levelId), starsEarned);
 			// Thresholds are cumulative: three stars pay the one, two and three star gems
-			// together.
-			if (starsEarned >= 3)
+			// together, less those a stored best already paid.
+			if (starsEarned >= 3 && pastStars < 3)
 				gemsEarned += rewardHandler.gemsStar3;
-			if (starsEarned >= 2)
+			if (starsEarned >= 2 && pastStars < 2)
 				gemsEarned += rewardHandler.gemsStar2;
-			if (starsEarned >= 1)
+			if (starsEarned >= 1 && pastStars < 1)
 				gemsEarned += rewardHandler.gemsStar1;
 		}
 		lbl_Gems.text = gemsEarned.ToString();
@@ -146,8 +146,9 @@ public class GUIReward : MonoBehaviour
 		{
 			currentXp += xpPoints;
 			targetXp = currentXp;
-			// Each 100 xp is one level; e.g. 80 plus 150 gives two levels with 30 left.
-			while (currentXp >= 100)
+			// Each 100 xp is one level, up to the top level; e.g. 80 plus 150 gives two levels with
+			// 30 left.
+			while (currentXp >= 100 && charLevel < CharController.maxCharLevel)
 			{
 				currentXp -= 100;
 				charLevel += 1;

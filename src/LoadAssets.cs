@@ -103,6 +103,7 @@ public class LoadAssets : MonoBehaviour
 		}
 
 		printData = false;
+		www.Dispose();
 		LoadNextBundle();
 	}
 	

@@ -336,6 +336,8 @@ public class MenuController : MonoBehaviour
                 break;
             case EventTriggerType.OutOfPotions:
                 tooltipsMain[2].SetActive(true);
+                // Full alpha again after an earlier fade, as for LowGems below.
+                tooltipsMain[2].GetComponentInChildren<UISprite>().alpha = 1f;
                 break;
             case EventTriggerType.Journal:
                 tooltipsMain[3].SetActive(true);
@@ -361,7 +363,7 @@ public class MenuController : MonoBehaviour
                 break;
             case EventTriggerType.OutOfPotions:
                 // This case and LowGems fade out through a new TweenAlpha each call rather than
-                // deactivating, so the object stays active at alpha 0.
+                // deactivating, so the object stays active at alpha 0 until shown again.
                 TweenAlpha tween1 = tooltipsMain[2].AddComponent<TweenAlpha>();
                 tween1.from = 1f;
                 tween1.to = 0f;

@@ -53,6 +53,8 @@ public class PopupAmount : MonoBehaviour
         {
             onPopupEvent2 = callback;
         }
+        // No store item now: Buy and Cancel report this item to the list callback.
+        storeItem = null;
         itemId = System.Convert.ToInt32(itemInfo[0]);
         gameObject.SetActive(true);
         gemCostPerUnit = System.Convert.ToInt32(itemInfo[3]);
@@ -60,6 +62,7 @@ public class PopupAmount : MonoBehaviour
         spr_ItemIcon.spriteName = "StoreItem_" + itemInfo[0];
         amount = 1;
         RefreshInfo();
+        lbl_gems.transform.parent.gameObject.SetActive(true);
         RefreshCurrencies();
     }
 
@@ -83,7 +86,7 @@ public class PopupAmount : MonoBehaviour
 
     public void OnClickBuy()
     {
-        if(onPopupEvent!=null)
+        if(storeItem!=null)
         {
             if(onPopupEvent(storeItem, 1, amount))
             {
@@ -102,7 +105,7 @@ public class PopupAmount : MonoBehaviour
     public void OnClickCancel()
     {
         gameObject.SetActive(false);
-        if(onPopupEvent!=null)
+        if(storeItem!=null)
         {
             // Event code 2 means cancelled, with no amount.
             onPopupEvent(storeItem, 2);

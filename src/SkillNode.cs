@@ -98,7 +98,7 @@ public class SkillNode : MonoBehaviour
         RefreshStatus();
     }
 
-    private bool CheckAvailability()
+    public bool CheckAvailability()
     {
         bool available = true;
 

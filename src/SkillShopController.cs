@@ -117,8 +117,8 @@ public class SkillShopController : ShopController
     public void OnClickUpgrade()
     {
         // spentSkillPoints is refreshed from PlayerPrefs by RefreshSpPoints, so the limit covers
-        // points spent on both skills.
-        if(spentSkillPoints < skillPoints)
+        // points spent on both skills. A node at its top level or still locked takes no point.
+        if(spentSkillPoints < skillPoints && selectedNode.CurrentLevel < selectedNode.maxLevel && selectedNode.CheckAvailability())
         {
             Instantiate(fxCurrency, lbl_spPoints.transform.position, Quaternion.identity);
             Instantiate(fxUpgrade, selectedNode.transform.position, Quaternion.identity);

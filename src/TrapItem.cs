@@ -38,10 +38,11 @@ public class TrapItem : MonoBehaviour
         if (onTrapEvent == null) { onTrapEvent = callback; }
 
         // SetupInfo runs before currentLevel is loaded, so on this first pass no upgrades are
-        // applied.
+        // applied; the saved ones follow once the level is read.
         SetupInfo();
         // Missing keys read as 0, which means no upgrades bought.
         currentLevel = PlayerPrefs.GetInt(PrefsKeys.TrapLevel(id.ToString()));
+        UpdateUpgrade(trapInfo, currentLevel);
     }
 
     void Update()
@@ -57,8 +58,8 @@ public class TrapItem : MonoBehaviour
         nameTrap = trapInfo[0][1];
         descriptionTrap = trapInfo[0][2];
         cost = Convert.ToInt32(trapInfo[0][5]);
-        // Cooldown is parsed as an int here, while the upgrade path reads it as a double.
-        cooldown = Convert.ToInt32(trapInfo[0][7]);
+        // Cooldown is parsed as a double, as in the upgrade path.
+        cooldown = (float)Convert.ToDouble(trapInfo[0][7], System.Globalization.CultureInfo.InvariantCulture);
         duration = Convert.ToInt32(trapInfo[0][8]);
         damage = Convert.ToInt32(trapInfo[0][9]);
         gemCost = Convert.ToInt32(trapInfo[0][12]);
@@ -136,7 +137,7 @@ public class TrapItem : MonoBehaviour
 
                 case "cooldownModifier":
 
-                    float upCooldown = (float)Convert.ToDouble(upgradesList[i][4]);
+                    float upCooldown = (float)Convert.ToDouble(upgradesList[i][4], System.Globalization.CultureInfo.InvariantCulture);
                     cooldown = upCooldown;
                     break;
             }

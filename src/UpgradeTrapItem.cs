@@ -114,7 +114,7 @@ public class UpgradeTrapItem : UpgradeItem
         // Unlike TrapItem, modifiers here read column 3 as a delta and add it to the base stat.
         for(int i = 1; i <= upgradeLevel; i++)
         {
-            int value = Convert.ToInt32(attributesList[i][3]);
+            int value = Convert.ToInt32(Convert.ToDouble(attributesList[i][3], System.Globalization.CultureInfo.InvariantCulture));
             switch (attributesList[i][1])
             {
                 case "cost modifier":
@@ -125,9 +125,9 @@ public class UpgradeTrapItem : UpgradeItem
                     break;
                 case "cooldown modifier":
                     // Cooldown is reparsed as a double so fractional deltas survive; the int value
-                    // above would throw on them.
-                    float cooldownF = (float)Convert.ToDouble(attributesList[i][3]);
-                    cooldown = (Convert.ToDouble(cooldown) + cooldownF).ToString();
+                    // above is rounded.
+                    float cooldownF = (float)Convert.ToDouble(attributesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
+                    cooldown = (Convert.ToDouble(cooldown, System.Globalization.CultureInfo.InvariantCulture) + cooldownF).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "duration modifier":
                     duration = (Convert.ToInt32(duration) + value).ToString();

@@ -142,9 +142,14 @@ public class DefenceMenuTests
 	public void TrapShopBuysUpgradesResetsAndFillsTheLoadout()
 	{
 		MainMenuWithProgress();
+		PlayerPrefs.SetInt(PrefsKeys.TrapLevel("1"), 2);
 		Host.Command("tap Btn_Traps");
 		Assert.True(Play.Shown("TrapTip1"));
 		Assert.Equal("Exhaust", Play.Text("Txt_TrapName"));
+		// Upgrades saved earlier count from the first opening.
+		Host.Command("tap Icon_Trap1_Up");
+		Assert.Equal("36", Play.Text("Txt_Damage"));
+		Assert.Equal("2.7s", Play.Text("Txt_Cooldown"));
 
 		// Bear trap: 20 gems of 40; then the darts wall at 30 is refused.
 		Host.Command("tap Icon_Trap2_Inactive");
@@ -197,6 +202,21 @@ public class DefenceMenuTests
 		Assert.Equal(0, PlayerPrefs.GetInt("SpentSkillPoints"));
 		Host.Command("tap Btn_SkillQuit");
 		Assert.True(Play.Shown("Tooltip_SkillPoints"));
+	}
+
+	[Fact]
+	public void SkillShopTakesNoPointForALockedOrFullNode()
+	{
+		MainMenu(heroLevel: 7);
+		Host.Command("tap Btn_Skills");
+		Host.Command("tap Node1_2");
+		Host.Command("tap Btn_SkillUpgrade");
+		Assert.Equal("6", Play.Text("Lbl_SpPoints"));
+		Assert.Equal(0, PlayerPrefs.GetInt(PrefsKeys.SkillLevel(1, 2)));
+		Host.Command("tap Node1_1");
+		for (int i = 0; i < 6; i++) Host.Command("tap Btn_SkillUpgrade");
+		Assert.Equal(5, PlayerPrefs.GetInt(PrefsKeys.SkillLevel(1, 1)));
+		Assert.Equal("1", Play.Text("Lbl_SpPoints"));
 	}
 
 	[Fact]
