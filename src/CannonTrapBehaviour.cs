@@ -22,8 +22,8 @@ public class CannonTrapBehaviour : TrapBehaviour {
 
         ball = GetComponentInChildren<CannonBall>();
         rockPos = ball.transform.localPosition;
-        // With no hit, the point is the origin and the distance is taken to it.
-        ball.Init(trapId, damage, ballSpeed, Vector3.Distance(trapPos, raycastInfo.point), effectValue);
+        // With no hit, the ball travels the full 100 units of the ray.
+        ball.Init(trapId, damage, ballSpeed, raycastHit ? Vector3.Distance(trapPos, raycastInfo.point) : 100.0f, effectValue);
     }
 
     // Update is called once per frame

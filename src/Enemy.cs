@@ -214,8 +214,8 @@ public class Enemy : MonoBehaviour
 
     protected virtual void OnAnimatorMove()
     {
-        // Feeds the NavMesh agent's desired velocity into the Animator's root position.
-        anim.rootPosition = navAgent.desiredVelocity;
+        // Keeps the Animator's root position on the NavMesh agent's position.
+        anim.rootPosition = navAgent.nextPosition;
     }
 
     private void CheckBehaviour()
@@ -342,7 +342,7 @@ public class Enemy : MonoBehaviour
             throwableObj.PushObject(force, sourcePoint, absoluteDirection);
         }
 
-        if (damage != 0) {
+        if (damage != 0 && !dead) {
             // The damage ratio is taken against HP before this hit. For example, 30 damage on 100
             // HP gives 0.3, so the light blood effect plays; 50 damage gives 0.5, so the medium
             // effect plays.
@@ -808,13 +808,13 @@ public class Enemy : MonoBehaviour
         //Agents Variables
         this.totalHp = Convert.ToInt32(attributesValuesList[4]);
         this.attack = Convert.ToInt32(attributesValuesList[5]);
-        this.moveSpeed = (float)Convert.ToDouble(attributesValuesList[6]);
-        this.attackRadius = Convert.ToSingle(attributesValuesList[7]);
+        this.moveSpeed = (float)Convert.ToDouble(attributesValuesList[6], System.Globalization.CultureInfo.InvariantCulture);
+        this.attackRadius = Convert.ToSingle(attributesValuesList[7], System.Globalization.CultureInfo.InvariantCulture);
         this.chaseRadius = Convert.ToInt32(attributesValuesList[10]);
         this.goldValue = Convert.ToInt32(attributesValuesList[12]);
         this.shieldValue = Convert.ToInt32(attributesValuesList[13]);
-        this.physicalArmor = Convert.ToSingle(attributesValuesList[8]);
-        this.magicArmor = Convert.ToSingle(attributesValuesList[9]);
+        this.physicalArmor = Convert.ToSingle(attributesValuesList[8], System.Globalization.CultureInfo.InvariantCulture);
+        this.magicArmor = Convert.ToSingle(attributesValuesList[9], System.Globalization.CultureInfo.InvariantCulture);
 
         if (attributesValuesList.Count >= 15)
         {

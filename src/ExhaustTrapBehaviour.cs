@@ -146,6 +146,7 @@ public class ExhaustTrapBehaviour : TrapBehaviour
 
                 if (wasADeath)
                 {
+                    wasADeath = false;
                     Instantiate(fxBloodDeath, myTransform.position, myTransform.rotation);
                 }
             }

@@ -465,11 +465,13 @@ public class GUIController : MonoBehaviour
 
 	public void ShowNextWaveWarning()
 	{
+		// A warning still showing ends first, so its pair of tweens is destroyed before the new one.
+		if (tween_NextWaveWarning1 != null)
+			OnCompleteTweenNextWave();
 		lbl_WaveCon.gameObject.SetActive(false);
 		lbl_NextWave.alpha = 1;
 
-		// A fresh tween is added per warning; the finish callback destroys both, so a second
-		// warning before the first ends leaves the earlier pair behind.
+		// A fresh tween is added per warning; the finish callback destroys both.
 		tween_NextWaveWarning1 = lbl_NextWave.gameObject.AddComponent<TweenAlpha>();
 		tween_NextWaveWarning1.from = 1;
 		tween_NextWaveWarning1.to = 0;

@@ -292,8 +292,11 @@ public class GameController : MonoBehaviour
 	
 	public void GameOver(string condition)
 	{
-		// Turning input off also stops the streak and respawn timers in Update.
+		// Turning input off also stops the streak and respawn timers in Update, so a running streak
+		// is saved as the best here.
 		inputHandler.allowInput = false;
+		if (killStreak > highestKillStreak)
+			highestKillStreak = killStreak;
 		
 		switch (condition)
 		{

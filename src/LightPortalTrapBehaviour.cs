@@ -62,11 +62,10 @@ public class LightPortalTrapBehaviour : TrapBehaviour
             if (enemy.IsImmuneToTrap(trapId))
                 continue;
 
-            // The whole pass stops at the first enemy in the list that is not airborne, so enemies
-            // after it are skipped this time.
+            // Only airborne enemies are taken; one on the ground is skipped.
             if (!enemy.isOnAir)
             {
-                return;
+                continue;
             }
 
             trapFx.particleSystem.Play();

@@ -32,8 +32,11 @@ public class MeshDeletetor : MonoBehaviour {
 			}
 		}
 		
+		// A match inside another match is already gone with its parent.
 		foreach(Transform child in listTransform){
-			DestroyImmediate(child.gameObject);
+			if(child != null){
+				DestroyImmediate(child.gameObject);
+			}
 		}
 		
 		Debug.Log("Done");

@@ -37,9 +37,9 @@ public class MovAgent : MonoBehaviour
 	// Update is called once per frame
 	void Update () {
 
-		// The first check needs an exact match with the stop distance; the second ends moves that
+		// The first check ends a move once it is within the stop distance; the second ends moves that
 		// have a stop distance once under 2 units remain.
-		if(navAgent.pathStatus == NavMeshPathStatus.PathComplete && navAgent.remainingDistance == stopDistance && moving){
+		if(navAgent.pathStatus == NavMeshPathStatus.PathComplete && navAgent.remainingDistance <= stopDistance && moving){
 			OnFinishMovement();
 		}else if(navAgent.pathStatus == NavMeshPathStatus.PathComplete && navAgent.remainingDistance < 2f && stopDistance > 0f && moving){
 			OnFinishMovement();

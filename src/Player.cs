@@ -651,7 +651,7 @@ public class Player : MonoBehaviour
 
         skillId1 = Convert.ToString(attributesValuesList[11]);
         skillId2 = Convert.ToString(attributesValuesList[12]);
-        manaRegenRate = Convert.ToSingle(attributesValuesList[13]);
+        manaRegenRate = Convert.ToSingle(attributesValuesList[13], System.Globalization.CultureInfo.InvariantCulture);
 
 		totalHp = Convert.ToInt32(attributesValuesList[4]);
 		attack = Convert.ToInt32(attributesValuesList[5]);
@@ -659,7 +659,7 @@ public class Player : MonoBehaviour
 		range = Convert.ToInt32(attributesValuesList[7]);
 		moveSpeed = Convert.ToInt32(attributesValuesList[8]);
 		attackRadius = Convert.ToInt32(attributesValuesList[9]);
-		armor = Convert.ToSingle(attributesValuesList[10]);
+		armor = Convert.ToSingle(attributesValuesList[10], System.Globalization.CultureInfo.InvariantCulture);
 
 		// Pushes the loaded speed into the agent; before this call it moves at its own default.
 		movAgent.Speed = moveSpeed;

@@ -182,10 +182,10 @@ public class PlayerWarrior : Player
                 // If skill activation pressed
                 if(currentFxArrow != null)
                 {
-                    // Release fires the charge and then calls Skill1, which sees
-                    // preparingForCharge and removes the arrow.
-                    StartSkill1();
+                    // Release calls Skill1, which sees preparingForCharge and removes the arrow,
+                    // and then fires the charge, which keeps the hero from moving until it ends.
                     Skill1();
+                    StartSkill1();
                 }
             break;
         }

@@ -8,6 +8,7 @@ public class StatusEffect : MonoBehaviour
 	// Type == slow
 	public string type;
 	public int duration;
+	private int amounti;
 	private float amountf;
 	private float percent;
 	
@@ -40,6 +41,7 @@ public class StatusEffect : MonoBehaviour
 		initialized = true;
 		
 		type = t;
+		amounti = amti;
 		amountf = amtf;
 		duration = dur;
 
@@ -83,9 +85,9 @@ public class StatusEffect : MonoBehaviour
 			}
 		}else{
 			if(apply){
-				enemy.MoveSpeed -= amountf;
+				enemy.MoveSpeed -= amounti;
 			}else{
-				enemy.MoveSpeed += amountf;
+				enemy.MoveSpeed += amounti;
 			}
 		}
 	}

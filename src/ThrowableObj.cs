@@ -10,6 +10,7 @@ public class ThrowableObj : MonoBehaviour
 	protected UnitThrowEventDelegate onThrowEvent;
 
 	private bool pushed;
+	private bool pushStarted;
 	private bool onAir;
 
 	private Vector3 lastPosition;
@@ -37,8 +38,12 @@ public class ThrowableObj : MonoBehaviour
 			Vector3 distance = myTransform.position - lastPosition;
 			lastPosition = myTransform.position;
 
-			// Only sideways movement counts, so a fall alone does not end the push.
-			if(distance.x == 0 && distance.z == 0){
+			// The first step after a push runs before the physics step applies its force, so it
+			// only takes the start position. Only sideways movement counts, so a fall alone does
+			// not end the push.
+			if(pushStarted){
+				pushStarted = false;
+			}else if(distance.x == 0 && distance.z == 0){
 				FinishPush();
 			}
 		}
@@ -71,6 +76,7 @@ public class ThrowableObj : MonoBehaviour
 		myRigidbody.AddForce(vec);
 
 		pushed = true;
+		pushStarted = true;
 	}
 
 	public void FinishPush(){

@@ -93,11 +93,11 @@ public class TrapBehaviour : MonoBehaviour
         type = (GridNode.NodeType)System.Convert.ToInt32(mainTrap[3]);
         size = System.Convert.ToInt32(mainTrap[4]);
         cost = System.Convert.ToInt32(mainTrap[5]);
-        triggerRange = (float)System.Convert.ToDouble(mainTrap[6]);
-        cooldown = (float)System.Convert.ToDouble(mainTrap[7]);
+        triggerRange = (float)System.Convert.ToDouble(mainTrap[6], System.Globalization.CultureInfo.InvariantCulture);
+        cooldown = (float)System.Convert.ToDouble(mainTrap[7], System.Globalization.CultureInfo.InvariantCulture);
         duration = System.Convert.ToInt32(mainTrap[8]);
         damage = System.Convert.ToInt32(mainTrap[9]);
-        effectValue = (float)System.Convert.ToDouble(mainTrap[10]);
+        effectValue = (float)System.Convert.ToDouble(mainTrap[10], System.Globalization.CultureInfo.InvariantCulture);
 
         // The saved level defaults to 0, which means base stats only.
         int level = PlayerPrefs.GetInt(PrefsKeys.TrapLevel(trapId.ToString()));
@@ -149,15 +149,15 @@ public class TrapBehaviour : MonoBehaviour
                     this.duration = duration;
                     break;
                 case "cooldownModifier":
-                    float cooldown = (float)System.Convert.ToDouble(upgradesList[i][3]);
+                    float cooldown = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     this.cooldown = cooldown;
                     break;
                 case "bountyModifier":
-                    float bounty = (float)System.Convert.ToDouble(upgradesList[i][3]);
+                    float bounty = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     this.effectValue = bounty;
                     break;
                 case "effectModifier":
-                    float effect = (float)System.Convert.ToDouble(upgradesList[i][3]);
+                    float effect = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     this.effectValue = effect;
                     break;
             }

@@ -204,6 +204,8 @@ public class TrapHandler : MonoBehaviour {
     {
         if (selectedTrap == null) { // no trap was selected, select trap
             selectedTrap = trapsChosen[trapIndex-1];
+            // An empty slot selects nothing.
+            if (selectedTrap == null) { return; }
             TrapBehaviour trap = selectedTrap.GetComponent<TrapBehaviour>();
             // Selection is refused outright when gold is short, leaving nothing selected.
             if (trap.Cost > game.goldAmount) {

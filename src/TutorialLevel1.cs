@@ -306,14 +306,15 @@ public class TutorialLevel1 : MonoBehaviour {
                 if (waitingWaveRelease)
                 {
 
-                    waitingWaveRelease = false;
-
                     // Skips a tooltip the player has not closed yet so the index catches up before
-                    // the attack tooltip; 8 is the attack tooltip.
+                    // the attack tooltip; 8 is the attack tooltip. The flag is still set, so the
+                    // close does not show the next tooltip itself.
                     if (tooltipIndex < 8)
                     {
                         CallbackGUITutorial(null, 1);
                     }
+
+                    waitingWaveRelease = false;
 
                     // Invoke delays by seconds, so this int field is a value in seconds.
                     Invoke("ShowAttackTooltip", this.attackTooltipDelayTime);

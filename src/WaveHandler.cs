@@ -166,7 +166,8 @@ public class WaveHandler : MonoBehaviour {
 			}
 			else
 			{
-                if (enemiesOnLevel <= 0)
+                // The last sub-wave ends once all its units have spawned and none is left.
+                if (enemiesOnLevel <= 0 && enemiesSpawned >= currentWave.totalUnitsSubwaves[currentWave.CurrentSubWave-1])
                 {
                     waveStarted = false;
                     // The final sub-wave call finds no sub-wave left and pays the bonus, ends the

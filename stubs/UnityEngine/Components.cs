@@ -422,6 +422,7 @@ namespace UnityEngine
 		public float remainingDistance { get { return hasPath ? Vector3.Distance(Flat(transform.position), Flat(target)) : 0; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 		public Vector3 velocity { get { return currentVelocity; } set { currentVelocity = value; } }
+		public Vector3 nextPosition { get { return transform.position; } }
 		public Vector3 desiredVelocity { get { return hasPath && !stopped ? (Flat(target) - Flat(transform.position)).normalized * speed : Vector3.zero; } }
 
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }

@@ -157,6 +157,28 @@ public class DefenceLevelTests
 		Assert.Equal(4, waves.currentDefensePoints);
 	}
 
+	[Fact]
+	public void TheLastSubWaveIsWonWhenAllItsEnemiesFellAndTheRewardKeepsTheStreakAndTheTopLevel()
+	{
+		Level();
+		HeroAside();
+		PlayerPrefs.SetInt(PrefsKeys.CharLevel(1), 9);
+		PlayerPrefs.SetInt("xpPoints", 90);
+		InputHandler input = game.GetComponent<InputHandler>();
+		int kills = 0;
+		for (int i = 0; i < 20 && input.allowInput; i++)
+		{
+			Play.WaitFor(() => Enemies().Length > 0 || Play.Shown("Btn_ReleaseWave") || !input.allowInput);
+			if (Play.Shown("Btn_ReleaseWave")) Host.Command("tap Btn_ReleaseWave");
+			foreach (Enemy enemy in Enemies()) { enemy.ReceiveDamage(1000); kills++; }
+		}
+		Assert.Equal(5, kills);
+		Assert.Equal(4, game.highestKillStreak);
+		Play.WaitFor(() => Play.Shown("Window_Victory"), 10);
+		Assert.Empty(Enemies());
+		Assert.Equal(10, PlayerPrefs.GetInt(PrefsKeys.CharLevel(1)));
+	}
+
 	/// <summary>Releases the next wave and waits until an enemy is at most that far from the point.</summary>
 	static Enemy EnemyNear(Vector3 point, float distance, float seconds = 30)
 	{
@@ -206,6 +228,8 @@ public class DefenceLevelTests
 	public void GroundTrapsHitSlowAndSendBack()
 	{
 		Level(2, 1000, 1, 2, 10, 11);
+		// The data's fractional values read the same where a comma is the decimal separator.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		HeroAside();
 		Place<SpikedTrapBehaviour>("Btn_Trap1", "Node1");
 		StickyTrapBehaviour sticky = Place<StickyTrapBehaviour>("Btn_Trap3", "Node3");
@@ -340,6 +364,44 @@ public class DefenceLevelTests
 	}
 
 	[Fact]
+	public void TheLightPortalTakesAnEnemyInTheAirBehindOneOnTheGround()
+	{
+		Level(2, 1000, 9);
+		HeroAside();
+		LightPortalTrapBehaviour portal = Place<LightPortalTrapBehaviour>("Btn_Trap1", "BigNode2");
+		EnemyNear(new Vector3(-25, 0, 4), 1).ReceiveDamage(100);
+		Play.WaitFor(() => !waves.WaveStarted, 10);
+		Host.Command("tap Btn_ReleaseWave");
+		Play.WaitFor(() => Enemies().Length == 2);
+		Enemy[] pair = Enemies();
+		foreach (Enemy enemy in pair)
+		{
+			enemy.AllowAction = false;
+			enemy.transform.position = portal.transform.position;
+			Host.Wait(0.1f);
+		}
+		pair[1].OnThrowEvent(1, Vector3.up);
+		Play.WaitFor(() => pair[1].dead, 3);
+		Assert.False(pair[0].dead);
+	}
+
+	[Fact]
+	public void APushOutlastsTheStepBeforeThePhysicsMovesTheBody()
+	{
+		Level();
+		GameObject crate = new GameObject("Crate");
+		crate.AddComponent<Rigidbody>().isKinematic = true;
+		ThrowableObj throwable = crate.AddComponent<ThrowableObj>();
+		int landings = 0;
+		throwable.Init((code, dir) => { if (code == 2) landings++; });
+		Host.Wait(0.02f);
+		throwable.PushObject(100, new Vector3(-1, 0, 0));
+		Host.Wait(0.02f);
+		Assert.Equal(0, landings);
+		Assert.False(crate.rigidbody.isKinematic);
+	}
+
+	[Fact]
 	public void EnemiesOpenTheDoorFollowWaypointsChaseAndHitTheHero()
 	{
 		Level();
@@ -397,6 +459,8 @@ public class DefenceLevelTests
 		int gold = game.goldAmount;
 		goblin.ReceiveDamage(100);
 		Assert.Equal(gold + 10, game.goldAmount);
+		// A corpse takes no more damage: the kill is reported once.
+		Assert.False(goblin.ReceiveDamage(100));
 		Play.WaitFor(() => !waves.WaveStarted, 10);
 		Host.Wait(3.5f);
 		Host.Command("tap Btn_ReleaseWave");

@@ -54,6 +54,7 @@ public class TutorialTests
 
 		Host.Command("tap Btn_ReleaseWave");
 		Assert.False(Play.Shown("Window_Tip7"));
+		Assert.False(Play.Shown("Window_Tip8"));
 		Host.Wait(2.1f);
 		Assert.True(Play.Shown("Window_Tip8"));
 		Assert.True(Play.Shown("Btn_Action"));
