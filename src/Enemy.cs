@@ -10,8 +10,8 @@ using System.Collections;
 public class Enemy : MonoBehaviour
 {
     /// <summary>
-    /// Event codes sent to the owner: 1 when the unit is killed, 3 when it takes damage and has no
-    /// floating HP bar yet.
+    /// Event codes sent to the owner: EnemyEvent.KILL when the unit is killed, EnemyEvent.SPAWN when
+    /// it takes damage and has no floating HP bar yet.
     /// </summary>
     public delegate void UnitEventDelegate(Enemy unit, int eventCode);
 
@@ -285,7 +285,7 @@ public class Enemy : MonoBehaviour
     }
 
     /// <summary>
-    /// Guarded by dead, so repeated lethal hits play the death sound and fire event 1 only once.
+    /// Guarded by dead, so repeated lethal hits play the death sound and report KILL only once.
     /// Both agents are turned off so the body stops moving.
     /// </summary>
     public virtual void KillUnit()
@@ -309,7 +309,7 @@ public class Enemy : MonoBehaviour
         stunned = true;
         movAgent.enabled = false;
         navAgent.enabled = false;
-        onUnitEvent(this, 1);
+        onUnitEvent(this, (int)EnemyEvent.KILL);
     }
 
     /// <summary>
@@ -366,7 +366,7 @@ public class Enemy : MonoBehaviour
                 AnimateHurt();
             }
             if (hpFloatingbar == null) {
-                onUnitEvent(this, 3);
+                onUnitEvent(this, (int)EnemyEvent.SPAWN);
             }
             else {
                 hpFloatingbar.RefreshDuration();

@@ -349,9 +349,7 @@ public class WaveHandler : MonoBehaviour {
 
         if (enemy != null)
         {
-
-            // Event code 2 reports an enemy reaching a goal.
-            game.OnUnitEvent(enemy, 2);
+            game.OnUnitEvent(enemy, (int)EnemyEvent.REACH);
         }
     }
 
