@@ -1,6 +1,4 @@
 using UnityEngine;
-using GUI = GUIController;
-
 using System.Collections;
 
 /// <summary>

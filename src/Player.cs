@@ -115,7 +115,7 @@ public class Player : MonoBehaviour
         movAgent = GetComponent<MovAgent>();
         fxTrigger = GetComponent<FxTrigger>();
 		// The agent reports start and finish of movement through OnMovEvent, codes 1 and 2.
-		movAgent.Init(new MovAgent.TriggerEventDelegate(OnMovEvent));
+		movAgent.Init(OnMovEvent);
 
 		myTransform = transform;
 		myCollider = collider;
@@ -154,7 +154,7 @@ public class Player : MonoBehaviour
 
         // Enemies detector
         TriggerArea triggerArea = GetComponentInChildren<TriggerArea>();
-        triggerArea.Init(new TriggerArea.TriggerEventDelegate(OnTriggerEvent), "Enemy");
+        triggerArea.Init(OnTriggerEvent, "Enemy");
         SphereCollider sphereCollider = triggerArea.GetComponent<SphereCollider>();
         // The enemy detector and the melee reach share one radius, so enemyTargets holds exactly
         // the enemies close enough to hit.
@@ -162,13 +162,13 @@ public class Player : MonoBehaviour
 
         // Attack animation event
         AnimationTrigger animTrigger = GetComponent<AnimationTrigger>();
-        animTrigger.Init(new AnimationTrigger.TriggerEventDelegate(OnAnimationEvent));
+        animTrigger.Init(OnAnimationEvent);
         startPos = myTransform.position;
 
 		// Handles all about health
 		charHealth = GetComponent<CharacterHealth>();
         // Health is set up last because it needs totalHp, totalMp and manaRegenRate from the XML.
-        charHealth.Init(new CharacterHealth.CharEventDelegate(OnCharHealthEvent), totalHp, totalMp, manaRegenRate);
+        charHealth.Init(OnCharHealthEvent, totalHp, totalMp, manaRegenRate);
 	}
 
 	/// <summary>
@@ -344,7 +344,7 @@ public class Player : MonoBehaviour
 			if(col == null)
 				continue;
 
-			Enemy enemy = (Enemy)col.GetComponent<Enemy>();
+			Enemy enemy = col.GetComponent<Enemy>();
 			if(enemy != null)
 				targets.Add(enemy);
 		}
@@ -435,12 +435,11 @@ public class Player : MonoBehaviour
 	public void OnTriggerEvent(Collider other, bool eventCode)
 	{
 		// Trigger flag true means enter and false means leave.
-		bool enter = true;
-		Enemy enemy = (Enemy)other.GetComponent<Enemy>();
+		Enemy enemy = other.GetComponent<Enemy>();
 
 		if (eventCode == false)
 			OnEnemyLeave(enemy);
-		else if (eventCode == enter)
+		else if (eventCode == true)
 			OnEnemyEnter(enemy);
 	}
 

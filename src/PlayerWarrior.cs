@@ -225,14 +225,14 @@ public class PlayerWarrior : Player
             allowMove = false;
             currentFxArrow = Instantiate(fxSkill1Arrow) as GameObject;
             Transform trans = currentFxArrow.transform;
-            trans.transform.parent = myTransform;
-            trans.transform.localPosition = Vector3.zero;
+            trans.parent = myTransform;
+            trans.localPosition = Vector3.zero;
             // Reassigns the scale to itself, leaving it as it was.
-            trans.transform.localScale = new Vector3(trans.localScale.x, trans.localScale.y, trans.localScale.z);
+            trans.localScale = new Vector3(trans.localScale.x, trans.localScale.y, trans.localScale.z);
             
-            Vector3 euler = trans.transform.localRotation.eulerAngles;
+            Vector3 euler = trans.localRotation.eulerAngles;
             euler.y = 0;
-            trans.transform.localRotation = Quaternion.Euler(euler);        
+            trans.localRotation = Quaternion.Euler(euler);        
         }
         
         else

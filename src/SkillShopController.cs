@@ -88,7 +88,7 @@ public class SkillShopController : ShopController
     public void OnClickNode(SkillNode node)
     {
         selectedNode = node;
-        markerSelectedNode.transform.position = node.transform.position;
+        markerSelectedNode.position = node.transform.position;
         RefreshNodeInfo();
         infoNode.SetActive(true);
         infoSkill.SetActive(false);
@@ -108,7 +108,7 @@ public class SkillShopController : ShopController
     {
         selectedSkillNum = skillId;
         // Moves the marker to a fixed position when a skill rather than a node is selected.
-        markerSelectedNode.transform.position = new Vector3(0, 5f, 0);
+        markerSelectedNode.position = new Vector3(0, 5f, 0);
         RefreshSkillInfo();
         infoNode.SetActive(false);
         infoSkill.SetActive(true);

@@ -100,7 +100,7 @@ public class TrapBehaviour : MonoBehaviour
         effectValue = (float)System.Convert.ToDouble(mainTrap[10], System.Globalization.CultureInfo.InvariantCulture);
 
         // The saved level defaults to 0, which means base stats only.
-        int level = PlayerPrefs.GetInt(PrefsKeys.TrapLevel(trapId.ToString()));
+        int level = PlayerPrefs.GetInt(PrefsKeys.TrapLevel(trapId));
         UpdateUpgrade(upgradesList, level);
 
         //verifies if is the type that needs to sum a new size to the trigger
@@ -131,34 +131,27 @@ public class TrapBehaviour : MonoBehaviour
             switch (upgradesList[i][1])
             {
                 case "costModifier":
-                    int cost = System.Convert.ToInt32(upgradesList[i][3]);
-                    this.cost = cost;
+                    this.cost = System.Convert.ToInt32(upgradesList[i][3]);
                     break;
                 case "triggerModifier":
                     // The trigger upgrade is read as an integer, while the base trigger range is
                     // read as a float.
-                    int triggerRange = System.Convert.ToInt32(upgradesList[i][3]);
-                    this.triggerRange = triggerRange;
+                    this.triggerRange = System.Convert.ToInt32(upgradesList[i][3]);
                     break;
                 case "damageModifier":
-                    int damage = System.Convert.ToInt32(upgradesList[i][3]);
-                    this.damage = damage;
+                    this.damage = System.Convert.ToInt32(upgradesList[i][3]);
                     break;
                 case "durationModifier":
-                    int duration = System.Convert.ToInt32(upgradesList[i][3]);
-                    this.duration = duration;
+                    this.duration = System.Convert.ToInt32(upgradesList[i][3]);
                     break;
                 case "cooldownModifier":
-                    float cooldown = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
-                    this.cooldown = cooldown;
+                    this.cooldown = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "bountyModifier":
-                    float bounty = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
-                    this.effectValue = bounty;
+                    this.effectValue = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "effectModifier":
-                    float effect = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
-                    this.effectValue = effect;
+                    this.effectValue = (float)System.Convert.ToDouble(upgradesList[i][3], System.Globalization.CultureInfo.InvariantCulture);
                     break;
             }
         }

@@ -405,7 +405,7 @@ public class TrapHandler : MonoBehaviour {
 
         lookRot = Quaternion.Euler(euler);
 
-        draggingPreview.transform.rotation = lookRot;
+        draggingPreview.rotation = lookRot;
     }
 
     public void OnReleaseRotateTrap()

@@ -119,26 +119,22 @@ public class TrapItem : MonoBehaviour
             {
                 case "costModifier":
 
-                    int upCost = Convert.ToInt32(upgradesList[i][4]);
-                    cost = upCost;
+                    cost = Convert.ToInt32(upgradesList[i][4]);
                     break;
 
                 case "damageModifier":
 
-                    int upDamage = Convert.ToInt32(upgradesList[i][4]);
-                    damage = upDamage;
+                    damage = Convert.ToInt32(upgradesList[i][4]);
                     break;
 
                 case "durationModifier":
 
-                    int upDuration = Convert.ToInt32(upgradesList[i][4]);
-                    duration = upDuration;
+                    duration = Convert.ToInt32(upgradesList[i][4]);
                     break;
 
                 case "cooldownModifier":
 
-                    float upCooldown = (float)Convert.ToDouble(upgradesList[i][4], System.Globalization.CultureInfo.InvariantCulture);
-                    cooldown = upCooldown;
+                    cooldown = (float)Convert.ToDouble(upgradesList[i][4], System.Globalization.CultureInfo.InvariantCulture);
                     break;
             }
         }

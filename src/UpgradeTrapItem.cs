@@ -118,10 +118,10 @@ public class UpgradeTrapItem : UpgradeItem
             switch (attributesList[i][1])
             {
                 case "cost modifier":
-                    cost = ((Convert.ToInt32(cost) + value).ToString());
+                    cost = (Convert.ToInt32(cost) + value).ToString();
                     break;
                 case "damage modifier":
-                    damage = ((Convert.ToInt32(damage) + value).ToString());
+                    damage = (Convert.ToInt32(damage) + value).ToString();
                     break;
                 case "cooldown modifier":
                     // Cooldown is reparsed as a double so fractional deltas survive; the int value

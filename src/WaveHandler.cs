@@ -84,8 +84,7 @@ public class WaveHandler : MonoBehaviour {
     {
         for (int i = 0; i < enemiesPrefabs.Length; i++)
         {
-            List<GameObject> temp = new List<GameObject>();
-            pooledEnemies.Add(temp);
+            pooledEnemies.Add(new List<GameObject>());
         }
     }
 

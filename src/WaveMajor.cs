@@ -69,8 +69,7 @@ public class WaveMajor : System.Object
         get
         {
             // Throws if waveId is not numeric.
-            int waveNum = System.Convert.ToInt32(waveId);
-            return waveNum;
+            return System.Convert.ToInt32(waveId);
         }
     }
 
