@@ -99,8 +99,8 @@ public class DummyTrapBehaviour : TrapBehaviour
 
         // The audio player is moved under the spawned effect so the explosion sound can keep
         // playing after this object is destroyed.
-        Transform tween = (Instantiate(trapFx, this.transform.position, Quaternion.identity) as GameObject).transform;
-        audioPlayer.transform.parent = tween;
+        Transform fx = (Instantiate(trapFx, this.transform.position, Quaternion.identity) as GameObject).transform;
+        audioPlayer.transform.parent = fx;
 
         RemoveTrap();
     }

@@ -202,8 +202,8 @@ public class Enemy : MonoBehaviour
         }
         // Turns agent speed into a 0–1 animator blend. For example, a velocity of 1.5 with a data
         // speed of 3 gives 0.5. A data speed of 0 would make this a division by zero.
-        float moveSpeed = (this.navAgent.velocity.magnitude / this.moveSpeed);
-        anim.SetFloat("Speed", moveSpeed);
+        float speedRatio = (this.navAgent.velocity.magnitude / this.moveSpeed);
+        anim.SetFloat("Speed", speedRatio);
 
         if (hpFloatingbar != null)
         {

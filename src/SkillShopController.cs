@@ -104,9 +104,9 @@ public class SkillShopController : ShopController
         OnClickSkill(2);
     }
 
-    private void OnClickSkill(int skillId)
+    private void OnClickSkill(int skillNum)
     {
-        selectedSkillNum = skillId;
+        selectedSkillNum = skillNum;
         // Moves the marker to a fixed position when a skill rather than a node is selected.
         markerSelectedNode.position = new Vector3(0, 5f, 0);
         RefreshSkillInfo();

@@ -10,10 +10,10 @@ public class StatusEffect : MonoBehaviour
 	public int duration;
 	private int amounti;
 	private float amountf;
-	private float percent;
+	private float speedTaken;
 	
 	private bool initialized = false;
-	private float _con;
+	private float timeLeft;
 
 	public Enemy enemy;
 	public Player player;
@@ -30,8 +30,8 @@ public class StatusEffect : MonoBehaviour
 
 		// -1 Mean Instant Cast
 		if(duration != -1){
-			_con -= Time.deltaTime;
-			if(_con <= 0){
+			timeLeft -= Time.deltaTime;
+			if(timeLeft <= 0){
 				CancelEffect();
 			}
 		}
@@ -46,7 +46,7 @@ public class StatusEffect : MonoBehaviour
 		duration = dur;
 
 		// The duration is counted in seconds.
-		_con = duration;
+		timeLeft = duration;
 
 		switch(t){
 		case "slow" :
@@ -78,10 +78,10 @@ public class StatusEffect : MonoBehaviour
 			if(apply){
 				// Stores the amount taken so the same amount is given back, for example speed 10
 				// with 0.3 gives -3 then +3.
-				percent = enemy.MoveSpeed * amountf;
-				enemy.MoveSpeed -= percent;
+				speedTaken = enemy.MoveSpeed * amountf;
+				enemy.MoveSpeed -= speedTaken;
 			}else{
-				enemy.MoveSpeed += percent;
+				enemy.MoveSpeed += speedTaken;
 			}
 		}else{
 			if(apply){

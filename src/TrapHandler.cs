@@ -87,12 +87,12 @@ public class TrapHandler : MonoBehaviour {
         {
             for (int j = 0; j < trapfabs.Length; j++)
             {
-                TrapBehaviour traps = trapfabs[j].GetComponent<TrapBehaviour>();
+                TrapBehaviour trap = trapfabs[j].GetComponent<TrapBehaviour>();
 
-                if (traps.trapId == trapsToUse[i].ToString())
+                if (trap.trapId == trapsToUse[i].ToString())
                 {
                     trapsChosen[i] = trapfabs[j];
-                    trapIconsName[i] = "Icon_Trap" + traps.trapId;
+                    trapIconsName[i] = "Icon_Trap" + trap.trapId;
                     trapsChosenPreviews[i] = trapfabsPreview[j];
                 }
             }
@@ -376,11 +376,11 @@ public class TrapHandler : MonoBehaviour {
         if (draggingPreview == null)
             return;
 
-        Vector3 aux = releasePoint - draggingPreview.position;
+        Vector3 dragDirection = releasePoint - draggingPreview.position;
                 
         // Snaps the drag direction to the nearest quarter turn; e.g. a yaw of 100 becomes 90 and
         // 320 becomes 0.
-        Quaternion lookRot = Quaternion.LookRotation(aux);
+        Quaternion lookRot = Quaternion.LookRotation(dragDirection);
 
         Vector3 euler = lookRot.eulerAngles;
         euler.z = 0;

@@ -86,9 +86,9 @@ public class TurbineTrapBehaviour : TrapBehaviour
 			
 			// Force falls off with distance: at triggerRange 6 an enemy 3 away gets 175 plus half
 			// of turbineForce, and beyond the range the bonus turns negative.
-			float otherSide = 1 - (Vector3.Distance(myTransform.position, enemy.transform.position) / triggerRange);
+			float falloff = 1 - (Vector3.Distance(myTransform.position, enemy.transform.position) / triggerRange);
 			
-			if (enemy.ReceiveDamage(damage, 175 + Mathf.RoundToInt(turbineForce * otherSide), direction, true))
+			if (enemy.ReceiveDamage(damage, 175 + Mathf.RoundToInt(turbineForce * falloff), direction, true))
             {
                 _listRemove.Add(enemy);
             }

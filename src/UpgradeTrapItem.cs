@@ -177,12 +177,12 @@ public class UpgradeTrapItem : UpgradeItem
 
     private void InstantiateOnClick()
     {
-        GameObject boneCildObject = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
-        boneCildObject.transform.parent = transform.parent;
-        boneCildObject.transform.localScale = transform.localScale;
-        boneCildObject.name = "TrapIcon ( Sprite )(Clone)";
+        GameObject clone = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
+        clone.transform.parent = transform.parent;
+        clone.transform.localScale = transform.localScale;
+        clone.name = "TrapIcon ( Sprite )(Clone)";
         itemCopy = true;
-        OnTrapClick(boneCildObject.GetComponent<UpgradeTrapItem>());
+        OnTrapClick(clone.GetComponent<UpgradeTrapItem>());
     }
     
     private void Drop()
