@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Simple shader control
+/// Simple shader control: fades the "_TintColor" alpha, then removes itself when the target is
+/// passed.
 /// </summary>
 public class AlphaEffect : MonoBehaviour
 {
-    /// <summary>
-    /// A component that fades the "_TintColor" alpha, then removes itself when the target is
-    /// passed.
-    /// </summary>
     private float alphaLevel = 0.5f;
     private float rate;
     private bool canFadeIn = false,

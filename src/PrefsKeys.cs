@@ -62,7 +62,7 @@ public class PrefsKeys
     #endregion
     #region Skill
     /// <summary>
-    /// Example: skill 2, upgrade 3 gives "Level_Sk23Up3"... gives "Level_Sk2Up3".
+    /// Example: skill 2, upgrade 3 gives "Level_Sk2Up3".
     /// </summary>
     public static string SkillLevel(int skillId, int up)     { return string.Format("Level_Sk{0}Up{1}", skillId, up); }
     public static string SkillTotalLevel(string skillId)     { return "TotalLevel" + skillId; }

@@ -12,11 +12,11 @@ namespace AnimationOrTween
 	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 
 	//Trigger
+	/// <summary>
+	/// Values are fixed numbers, so reordering or renumbering them changes stored choices.
+	/// </summary>
 	public enum Trigger
 	{
-		/// <summary>
-		/// Values are fixed numbers, so reordering or renumbering them changes stored choices.
-		/// </summary>
 		OnClick = 0,
 		OnHover = 1,
 		OnPress = 2,
