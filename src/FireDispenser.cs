@@ -17,7 +17,7 @@ public class FireDispenser : MonoBehaviour {
 	}
 
 	void Fire() {
-		Instantiate(firePrefab, spawnPos.transform.position, Quaternion.identity);
+		Instantiate(firePrefab, spawnPos.position, Quaternion.identity);
 	}
 	// Update is called once per frame
 	void Update () {

@@ -40,8 +40,8 @@ public class FireGun : MonoBehaviour {
 		// Ticks with isActive false do nothing, so the firing rhythm is not reset.
 		if (isActive) {
 			anim.SetTrigger("Shoot");
-			Instantiate(poof, spawnPoint.transform.position, Quaternion.identity);
-			Instantiate(fireBall, spawnPoint.transform.position, Quaternion.identity);
+			Instantiate(poof, spawnPoint.position, Quaternion.identity);
+			Instantiate(fireBall, spawnPoint.position, Quaternion.identity);
 		}
 	}
 }

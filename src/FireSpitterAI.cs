@@ -136,9 +136,9 @@ public class FireSpitterAI : MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 		// Separate prefabs per side because FireBall travels in one fixed direction.
 		if (facingRight) {
-		Instantiate(fireBallR, spawnPos.transform.position, Quaternion.identity);
+		Instantiate(fireBallR, spawnPos.position, Quaternion.identity);
 		} else {
-		Instantiate(fireBallL, spawnPos.transform.position, Quaternion.identity);
+		Instantiate(fireBallL, spawnPos.position, Quaternion.identity);
 		}
 		yield return new WaitForSeconds(0.5f);
 		anim.SetBool("Shoot",false);
